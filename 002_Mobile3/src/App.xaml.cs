@@ -1,0 +1,65 @@
+using Mobile3.Repositories;
+using Mobile3.Services;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using Microsoft.AppCenter;
+using Microsoft.AppCenter.Analytics;
+using Microsoft.AppCenter.Crashes;
+using Xamarin.Essentials;
+
+namespace Mobile3
+{
+	public partial class App : Application
+	{
+		/// <summary>
+		/// Registers the shared repositories and services once at startup, before any page is
+		/// built, so pages created afterwards can resolve them.
+		/// </summary>
+		public App()
+		{
+			InitializeComponent();
+
+			DependencyService.RegisterSingleton(new AudioMetadataRepository());
+			DependencyService.RegisterSingleton(new PhotoMetadataRepository());
+			DependencyService.RegisterSingleton(new UserMetadataRepository());
+
+			DependencyService.RegisterSingleton(new CachingService());
+			DependencyService.RegisterSingleton(new ApiService());
+
+			// Starts on the login page wrapped in a navigation page so later pages can be pushed
+			// on top of it.
+			MainPage = new NavigationPage(new LoginPage(true));
+		}
+
+		protected override void OnStart()
+		{
+			// Handle when your app starts
+			AppCenter.Start("uwp={uwp-app-secret};" +
+				"android={android-app-secret};" + 
+				"ios={ios-app-secret};",
+				typeof(Analytics), typeof(Crashes));
+			
+			base.OnStart();
+			
+			DeviceDisplay.KeepScreenOn = true;
+		}
+
+		/// <summary>
+		/// Tells any open recorder to stop, because recording should not continue in the
+		/// background.
+		/// </summary>
+		protected override void OnSleep()
+		{
+			// Handle when your app sleeps
+			MessagingCenter.Send<object>(this, AppConstants.StopRecorderMessage);
+			// Lets the device sleep again while the app is in the background; resuming turns this
+			// back on.
+			DeviceDisplay.KeepScreenOn = false;
+		}
+
+		protected override void OnResume()
+		{
+			DeviceDisplay.KeepScreenOn = true;
+		}
+	}
+}

@@ -1,0 +1,83 @@
+using System;
+using System.IO;
+using System.Threading.Tasks;
+using Android.Media;
+using Microsoft.AppCenter.Crashes;
+using Mobile3.Interfaces;
+
+namespace Mobile3.Droid.Services
+{
+    public class AndroidRecorderService : IRecorderService
+    {
+        private static readonly string TAG = typeof(AndroidRecorderService).FullName;
+        private AudioRecord _recorder;
+        private int _bufferSize;
+        private string _filePath;
+        private int _sampleRateInHz = AppConstants.SampleRateInHz;
+        private float _currentAudioLevel;
+
+        public string Record(string filePath)
+        {
+            _filePath = filePath;
+           
+            var audioEncoding = Encoding.Pcm16bit;
+            // Eight times the platform minimum buffer gives the reader thread slack between reads
+            // before samples are dropped.
+            _bufferSize = AudioRecord.GetMinBufferSize(_sampleRateInHz, ChannelIn.Mono, audioEncoding) * 8;
+            _recorder = new AudioRecord(AudioSource.Mic, _sampleRateInHz, ChannelIn.Mono, audioEncoding, _bufferSize);
+
+            // Recording must start before the writer thread runs, because its loop exits as soon
+            // as the state is not Recording.
+            _recorder.StartRecording();
+
+            Task.Run(() =>
+            {
+                WriteAudioDataToFile();
+            });
+
+            return "";
+        }
+
+        public void Stop()
+        {
+            if (_recorder == null)
+                return;
+
+            _recorder.Stop();
+            _recorder.Release();
+            _recorder = null;
+        }
+
+        public double GetCurrentAudioLevel()
+        {
+            return _currentAudioLevel;
+        }
+
+        private void WriteAudioDataToFile()
+        {
+            var data = new byte[_bufferSize];
+            // Append mode adds to an existing file rather than truncating it.
+            using (var fileStream = new FileStream(_filePath, FileMode.Append))
+            {
+                // Stop on the other thread ends this loop; an exception from reading a released
+                // recorder is swallowed and the state check ends it.
+                while(_recorder.RecordingState == RecordState.Recording)
+                {
+                    try
+                    {
+                        _recorder.Read(data, 0, _bufferSize);
+                        // Writes the whole buffer even if Read returned fewer bytes.
+                        fileStream.Write(data, 0, data.Length);
+
+                        // The level is refreshed after each chunk and read by GetCurrentAudioLevel
+                        // from another thread.
+                        _currentAudioLevel = Utility.CalculateLevel(data, 0, 0, true, true, false);
+                    }
+                    catch (Exception)
+                    {
+                    }
+                }
+            }
+        }
+    }
+}
