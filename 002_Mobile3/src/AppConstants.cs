@@ -21,6 +21,14 @@ namespace Mobile3
 		/// </summary>
 		public static int SampleRateInHz = 8000;
 
+		// Device.RuntimePlatform names and the strings of the app's alerts
+		public static string UWP => "UWP";
+		public static string iOS => "iOS";
+		public static string Email => "Email";
+		public static string Error => "Error";
+		public static string Ok => "Ok";
+		public static string Warning => "Warning";
+
 		// service endpoints
 		public static string AuthApiDevServiceUrl => "https://auth-dev.dictation.example";
 		public static string AuthApiProdServiceUrl => "https://auth.dictation.example";

@@ -82,7 +82,7 @@ namespace Mobile3
             activityIndicator.IsVisible = false;
             activityIndicator.IsRunning = false;
 
-            if(response.Result == ApiResultEnum.Error)
+            if(response.Result == (int)ApiResultEnum.Error)
             {
                 await DisplayAlert("Error", $"Unable to email job because: {response.Message}", "Ok");
                 return;

@@ -1,6 +1,4 @@
-using Mobile3.Included;
 using Mobile3.Interfaces;
-using Mobile3.Messages;
 using Mobile3.Models;
 using Mobile3.Repositories;
 using Mobile3.Services;
@@ -147,10 +145,10 @@ namespace Mobile3
                 await StopRecorder();
             }
             // Unsaved audio, with no metadata, some recorded time and an existing file path, is
-            // saved automatically when leaving, with isSave set to false.
+            // saved automatically when leaving, without the filename prompt.
             if (_audioMetadata == null && _stopwatch.ElapsedMilliseconds > 0 && !String.IsNullOrEmpty(_audioFilePath))
             {
-                await SaveAudio(isSave: false);
+                await SaveAudio(promptForFilename: false);
             }
         }
 
