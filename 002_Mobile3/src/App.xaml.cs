@@ -6,6 +6,9 @@ using Microsoft.AppCenter;
 using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;
 using Xamarin.Essentials;
+using Mobile3.SelectDocumentPreview.View;
+using Mobile3.Upload.Model;
+using System.Threading.Tasks;
 
 namespace Mobile3
 {
@@ -15,8 +18,10 @@ namespace Mobile3
 		/// Registers the shared repositories and services once at startup, before any page is
 		/// built, so pages created afterwards can resolve them.
 		/// </summary>
-		public App()
+		public App(object service, string version)
 		{
+			Service = service;
+
 			InitializeComponent();
 
 			DependencyService.RegisterSingleton(new AudioMetadataRepository());
@@ -25,10 +30,37 @@ namespace Mobile3
 
 			DependencyService.RegisterSingleton(new CachingService());
 			DependencyService.RegisterSingleton(new ApiService());
+		}
 
+		/// <summary>
+		/// The platform's own service (on Android, the AndroidService).
+		/// </summary>
+		public static object Service { get; private set; }
+
+		/// <summary>
+		/// The file handed to the app to upload.
+		/// </summary>
+		public static AbsFileInfoWrapperFactory FileInfoWrapperFactory { get; set; }
+
+		public void navigateToTargetList()
+		{
 			// Starts on the login page wrapped in a navigation page so later pages can be pushed
 			// on top of it.
 			MainPage = new NavigationPage(new LoginPage(true));
+		}
+
+		public async Task navigateToUploadPageAsync(AbsFileInfoWrapperFactory fileInfoWrapperFactory)
+		{
+			FileInfoWrapperFactory = fileInfoWrapperFactory;
+			if (MainPage == null)
+			{
+				navigateToTargetList();
+			}
+			await MainPage.Navigation.PushAsync(new SelectDocumentPreviewPage(fileInfoWrapperFactory));
+		}
+
+		public void OpenUrl(string url, string callingPackage, string scheme)
+		{
 		}
 
 		protected override void OnStart()

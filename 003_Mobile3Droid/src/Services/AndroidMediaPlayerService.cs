@@ -9,7 +9,9 @@ using Xamarin.Forms;
 using System.Collections.Generic;
 using Mobile3.Services;
 using Microsoft.AppCenter.Crashes;
+using System.Threading.Tasks;
 
+[assembly: Dependency(typeof(Mobile3.Droid.Services.AndroidMediaPlayerService))]
 namespace Mobile3.Droid.Services
 {
     public class AndroidMediaPlayerService : IMediaPlayerService
@@ -52,6 +54,11 @@ namespace Mobile3.Droid.Services
             }
 
             return "";
+        }
+
+        public Task<string> PrepareAudioAsync(string filePath)
+        {
+            return Task.FromResult(PrepareAudio(filePath));
         }
 
         public void Play()
@@ -126,6 +133,12 @@ namespace Mobile3.Droid.Services
             mediaPlayer.Prepared += (s, e) => mediaPlayer.Start();
             mediaPlayer.SetDataSource(afd.FileDescriptor, afd.StartOffset, afd.Length);
             mediaPlayer.Prepare();
+        }
+
+        public Task PlayBeepAsync()
+        {
+            PlayBeep();
+            return Task.CompletedTask;
         }
     }
 }

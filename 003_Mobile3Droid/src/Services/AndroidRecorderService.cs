@@ -5,6 +5,7 @@ using Android.Media;
 using Microsoft.AppCenter.Crashes;
 using Mobile3.Interfaces;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Mobile3.Droid.Services.AndroidRecorderService))]
 namespace Mobile3.Droid.Services
 {
     public class AndroidRecorderService : IRecorderService
@@ -36,6 +37,11 @@ namespace Mobile3.Droid.Services
             });
 
             return "";
+        }
+
+        public Task<string> RecordAsync(string filePath, string audioDeviceId)
+        {
+            return Task.FromResult(Record(filePath));
         }
 
         public void Stop()

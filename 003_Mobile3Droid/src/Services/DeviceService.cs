@@ -12,7 +12,10 @@ using Environment = Android.OS.Environment;
 using Path = System.IO.Path;
 using Application = Android.App.Application;
 using Android.Views;
+using System.Collections.Generic;
+using Mobile3.Utils;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Mobile3.Droid.Services.DeviceService))]
 namespace Mobile3.Droid.Services
 {
     public class DeviceService : IDeviceService
@@ -175,6 +178,33 @@ namespace Mobile3.Droid.Services
         public ulong GetRemainingDiskSpaceInBytes()
         {
             return (ulong)Environment.ExternalStorageDirectory.UsableSpace;
+        }
+
+        public Task<ulong> GetRemainingDiskSpaceInBytesAsync()
+        {
+            return Task.FromResult(GetRemainingDiskSpaceInBytes());
+        }
+
+        public string GetAppSandboxFolder()
+        {
+            return AppConstants.AppSandboxFolder;
+        }
+
+        public async Task<ServiceResponse> PostMessage(string url, string token, string message)
+        {
+            using (var httpClient = new System.Net.Http.HttpClient())
+            {
+                httpClient.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", token);
+                return await HttpHelper.Post(httpClient, url, message);
+            }
+        }
+
+        /// <summary>
+        /// Android records from its one default microphone.
+        /// </summary>
+        public Task<List<DeviceInformationModel>> GetAllRecordingDevices()
+        {
+            return Task.FromResult(new List<DeviceInformationModel> { new DeviceInformationModel { Id = "", Name = "Microphone" } });
         }
 
         public string GetVersion()

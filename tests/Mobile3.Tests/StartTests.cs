@@ -1,0 +1,19 @@
+using System.Linq;
+using Mobile3;
+using Xunit;
+
+namespace Mobile3.Tests
+{
+    public class StartTests : PhoneTest
+    {
+        [Fact]
+        public void TheLauncherOpensTheLoginPageWithTheManifestsVersion()
+        {
+            Phone.Start();
+
+            Assert.True(Phone.WaitFor(() => Phone.Page is LoginPage));
+            Assert.Equal("V3.0.0", Phone.OnMain(() => ((Xamarin.Forms.Button)Phone.Find("versionButton")).Text));
+            Assert.IsType<Mobile3.Droid.MainActivity>(Phone.Activity);
+        }
+    }
+}
