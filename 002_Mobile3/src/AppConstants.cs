@@ -29,22 +29,23 @@ namespace Mobile3
 		public static string Ok => "Ok";
 		public static string Warning => "Warning";
 
-		// service endpoints
+		// service endpoints; the production ones can be pointed elsewhere by the MOBILE3_* environment
+		// variables
 		public static string AuthApiDevServiceUrl => "https://auth-dev.dictation.example";
-		public static string AuthApiProdServiceUrl => "https://auth.dictation.example";
+		public static string AuthApiProdServiceUrl => Environment.GetEnvironmentVariable("MOBILE3_AUTH_API_URL") ?? "https://auth.dictation.example";
 
 		public static string MemberApiDevServiceUrl => "https://member-api-dev.dictation.example";
-		public static string MemberApiProdServiceUrl => "https://member-api.dictation.example";
+		public static string MemberApiProdServiceUrl => Environment.GetEnvironmentVariable("MOBILE3_MEMBER_API_URL") ?? "https://member-api.dictation.example";
 
 		public static string MemberDevUrl => "https://member-dev.dictation.example";
-		public static string MemberProdUrl => "https://member.dictation.example";
+		public static string MemberProdUrl => Environment.GetEnvironmentVariable("MOBILE3_MEMBER_URL") ?? "https://member.dictation.example";
 
         /// <summary>
         /// Storage connection strings for the government cloud endpoint suffix, one for development
         /// and one for production.
         /// </summary>
         public static string AzureBlobConnectionDev => "DefaultEndpointsProtocol=https;AccountName={dev-storage-account};AccountKey={dev-storage-account-key};EndpointSuffix=core.usgovcloudapi.net";
-		public static string AzureBlobConnectionProd => "DefaultEndpointsProtocol=https;AccountName={prod-storage-account};AccountKey={prod-storage-account-key};EndpointSuffix=core.usgovcloudapi.net";
+		public static string AzureBlobConnectionProd => Environment.GetEnvironmentVariable("MOBILE3_BLOB_CONNECTION") ?? "DefaultEndpointsProtocol=https;AccountName={prod-storage-account};AccountKey={prod-storage-account-key};EndpointSuffix=core.usgovcloudapi.net";
 
 		/// <summary>
 		/// One gibibyte: 1 * 1024 * 1024 * 1024 = 1,073,741,824 bytes. The product is computed in
