@@ -347,7 +347,7 @@ namespace Android.Content
 
         public SharedPreferences(string name)
         {
-            _path = Path.Combine(Device.DataFolder, "data", "user", "0", Device.PackageName, "shared_prefs", name + ".xml");
+            _path = Path.Combine(Device.UserData, Device.PackageName, "shared_prefs", name + ".xml");
             if (File.Exists(_path))
             {
                 foreach (var e in XDocument.Load(_path).Root.Elements()) _values[(string)e.Attribute("name")] = (string)e.Attribute("value");

@@ -25,15 +25,24 @@ namespace Xamarin.Forms.Platform.Android
     {
         public static bool IsInitialized { get; private set; }
 
+        static AndroidHost.MainThread _followedThread;
+
         public static void Init(Context activity, Bundle bundle)
         {
             XDevice.PlatformServices = new AndroidPlatformServices();
             XDevice.SetIdiom(TargetIdiom.Phone);
-            if (IsInitialized) return;
-            IsInitialized = true;
             DependencyService.Register<ISystemResourcesProvider, SystemResourcesProvider>();
-            Registrar.RegisterAll(new[] { typeof(ExportRendererAttribute) });
-            Host.MainThread.AfterWork += ShownPages.Follow;
+            if (!IsInitialized) Registrar.RegisterAll(new[] { typeof(ExportRendererAttribute) });
+            IsInitialized = true;
+            if (_followedThread != Host.MainThread)
+            {
+                _followedThread = Host.MainThread;
+                _followedThread.AfterWork += ShownPages.Follow;
+                ShownPages.Hide();
+            }
+            MessagingCenter.Unsubscribe<Page, AlertArguments>(typeof(Forms), "Xamarin.SendAlert");
+            MessagingCenter.Unsubscribe<Page, PromptArguments>(typeof(Forms), "Xamarin.SendPrompt");
+            MessagingCenter.Unsubscribe<Page, ActionSheetArguments>(typeof(Forms), "Xamarin.ShowActionSheet");
             MessagingCenter.Subscribe<Page, AlertArguments>(typeof(Forms), "Xamarin.SendAlert", (page, args) =>
             {
                 if (args.Accept == null)

@@ -39,18 +39,45 @@ namespace AndroidHost
             DataFolder = Path.GetFullPath(dataFolder);
             Directory.CreateDirectory(DataFolder);
             Manifest = XDocument.Load(manifestPath);
+            // Android's own paths (/storage/emulated/0, /data/user/0) lead into the data folder.
+            Directory.CreateDirectory(Path.Combine(DataFolder, "storage", "emulated", "0"));
+            Directory.CreateDirectory(Path.Combine(DataFolder, "data", "user", "0"));
+            LinkAndroidPath("/storage/emulated/0", Path.Combine(DataFolder, "storage", "emulated", "0"));
+            LinkAndroidPath("/data/user/0", Path.Combine(DataFolder, "data", "user", "0"));
             // The app's private files folder, as Android gives it to Environment.SpecialFolder.MyDocuments.
-            var files = Path.Combine(DataFolder, "data", "user", "0", PackageName, "files");
+            var files = Path.Combine(UserData, PackageName, "files");
             Directory.CreateDirectory(files);
             Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", files);
-            Directory.CreateDirectory(ExternalStorage);
             MainThread?.Dispose();
             MainThread = new MainThread();
             Activities.Clear();
             GrantedPermissions.Clear();
         }
 
-        public static string ExternalStorage => Path.Combine(DataFolder, "storage", "emulated", "0");
+        static bool _linked;
+
+        /// <summary>/storage/emulated/0 where the machine lets the device link it, else its folder in the data folder.</summary>
+        public static string ExternalStorage => _linked ? "/storage/emulated/0" : Path.Combine(DataFolder, "storage", "emulated", "0");
+
+        /// <summary>/data/user/0, the apps' private folders, likewise.</summary>
+        public static string UserData => _linked ? "/data/user/0" : Path.Combine(DataFolder, "data", "user", "0");
+
+        static void LinkAndroidPath(string androidPath, string target)
+        {
+            try
+            {
+                var link = new FileInfo(androidPath);
+                if (link.Exists || (Directory.Exists(androidPath) && link.LinkTarget == null)) { _linked = false; return; }
+                if (link.LinkTarget != null) link.Delete();
+                Directory.CreateDirectory(Path.GetDirectoryName(androidPath));
+                File.CreateSymbolicLink(androidPath, target);
+                _linked = true;
+            }
+            catch (Exception e) when (e is UnauthorizedAccessException || e is IOException)
+            {
+                _linked = false;
+            }
+        }
 
         /// <summary>Device UI: asks the user (or shows them something) and returns the answer.</summary>
         public static string Ask(string kind, string detail) => DeviceRequests.Handler(kind, detail);

@@ -157,6 +157,8 @@ namespace Phone
         public Element Find(string nameOrText)
         {
             var shown = Shown().ToList();
+            if (nameOrText.StartsWith("#") && int.TryParse(nameOrText.Substring(1), out var number))
+                return shown.Select(s => s.element).Where(Touchable).ElementAtOrDefault(number - 1) ?? throw new InvalidOperationException("No control " + nameOrText);
             return shown.FirstOrDefault(s => string.Equals(s.name, nameOrText, StringComparison.OrdinalIgnoreCase)).element
                 ?? shown.Select(s => s.element).FirstOrDefault(e => e is Button b && Matches(b.Text, nameOrText))
                 ?? shown.Select(s => s.element).FirstOrDefault(e => e is Label l && Matches(l.Text, nameOrText) && RowOf(l) != null) switch
@@ -166,6 +168,17 @@ namespace Phone
                 }
                 ?? throw new InvalidOperationException("Not on the screen: " + nameOrText);
         }
+
+        /// <summary>The button of a list row, the row found by one of its texts, the button by its place in the row.</summary>
+        public Element FindInRow(string rowText, int buttonIndex)
+        {
+            var label = Shown().Select(s => s.element).OfType<Label>().First(l => Matches(l.Text, rowText) && RowOf(l) != null);
+            return Walk(RowOf(label)).OfType<Button>().ElementAt(buttonIndex);
+        }
+
+        public void TapInRow(string rowText, int buttonIndex) => OnMain(() => ((IButtonController)FindInRow(rowText, buttonIndex)).SendClicked());
+
+        static bool Touchable(Element e) => e is Button || e is Cell || e is Switch || e is CheckBox || e is ImageButton;
 
         static bool Matches(string text, string wanted) => text != null && string.Equals(text.Trim(), wanted.Trim(), StringComparison.OrdinalIgnoreCase);
 
@@ -218,9 +231,11 @@ namespace Phone
             if (page == null) return IsClosed ? "(the app is closed)" : "(no page)";
             var title = NavigationPage.GetTitleView(page) is Label titleLabel ? titleLabel.Text : page.Title;
             text.AppendLine("== " + (title ?? page.GetType().Name) + " ==");
+            var number = 0;
             foreach (var (element, name) in Shown())
             {
                 var line = Describe(element, name);
+                if (Touchable(element)) line = $"#{++number} {line}";
                 if (line != null) text.AppendLine("  " + line);
             }
             return text.ToString();
@@ -257,9 +272,12 @@ namespace Phone
             return probe.Text;
         }
 
+        /// <summary>The phone is switched off: the app's activities close and what the app subscribed to is gone.</summary>
         public void Dispose()
         {
-            Host.MainThread.Invoke(() => { foreach (var activity in Host.Activities.ToList()) activity.Finish(); });
+            Host.MainThread.Invoke(() => { foreach (var activity in Host.Activities.AsEnumerable().Reverse().ToList()) activity.Finish(); });
+            Settle();
+            ((MessagingCenter)MessagingCenter.Instance).GetType().GetMethod("ClearSubscribers", BindingFlags.Instance | BindingFlags.NonPublic)?.Invoke(MessagingCenter.Instance, null);
         }
     }
 }

@@ -1,5 +1,5 @@
 // The phone on the console: dotnet run --project stubs/Phone -- [--data DIR] [--mic FILE.wav] [--send PATH-OR-CONTENT-URI] [--view URL]
-// Commands: show, tap NAME-OR-TEXT, type NAME TEXT, toggle NAME, pick NAME INDEX, slide NAME VALUE, back,
+// Commands: show, tap NAME-OR-TEXT (or #N, the number shown before a control), type NAME TEXT, toggle NAME, pick NAME INDEX, slide NAME VALUE, back,
 // home, open, rotate, wait MS, quit. Device UI is printed; a question reads its answer from the next line.
 using System;
 using System.Globalization;

@@ -48,7 +48,7 @@ namespace Server
             });
 
             app.MapGet("/customer/email/{email}", (HttpRequest request, string email) =>
-                Authorized(state, request, string.Equals((string)Account(state, request)?["email"], email, StringComparison.OrdinalIgnoreCase) ? (int?)Account(state, request)["customer"]["Id"] : null,
+                Authorized(state, request, string.Equals((string)Account(state, request)?["email"], email, StringComparison.OrdinalIgnoreCase) ? CustomerId(Account(state, request)) : null,
                     account => Json(account["customer"])));
 
             app.MapGet("/customer/{id:int}/jobs/active", (HttpRequest request, int id) =>
@@ -74,7 +74,7 @@ namespace Server
             // The template files themselves, where each template's FileUrl points.
             app.MapGet("/customer/{id:int}/templates/{templateId:int}/file", (int id, int templateId) =>
             {
-                var template = state.Accounts.Where(a => (int)a["customer"]["Id"] == id).SelectMany(a => a["templates"]).FirstOrDefault(t => (int)t["Id"] == templateId);
+                var template = state.Accounts.Where(a => CustomerId(a) == id).SelectMany(a => a["templates"]).FirstOrDefault(t => (int)t["Id"] == templateId);
                 return template == null ? Results.NotFound() : Results.File(state.SeedFile((string)template["file"]), "application/octet-stream", (string)template["FileName"]);
             });
 
@@ -168,9 +168,12 @@ namespace Server
         {
             var account = Account(state, request);
             if (account == null) return Results.Unauthorized();
-            if (customerId != (int)account["customer"]["Id"]) return Results.StatusCode(403);
+            if (customerId == null) return Results.NotFound("no customer for this account");
+            if (customerId != CustomerId(account)) return Results.StatusCode(403);
             return answer(account);
         }
+
+        static int? CustomerId(JObject account) => account["customer"] is JObject customer ? (int?)customer["Id"] : null;
 
         static async Task<T> Read<T>(HttpRequest request)
         {
