@@ -200,7 +200,13 @@ namespace Mobile3
         {
             // Throws if the key is missing from the application resources or holds a different
             // type, so every key used here must exist in App resources before the page is built.
-            return (T)Application.Current.Resources[key];
+            // An OnPlatform resource gives its value for the platform the app runs on.
+            var value = Application.Current.Resources[key];
+            if (value is OnPlatform<T> onPlatform)
+            {
+                return onPlatform;
+            }
+            return (T)value;
         }
 
         static FontImageSource CreateIcon(string glyph)

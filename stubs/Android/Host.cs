@@ -67,8 +67,8 @@ namespace AndroidHost
             try
             {
                 var link = new FileInfo(androidPath);
-                if (link.Exists || (Directory.Exists(androidPath) && link.LinkTarget == null)) { _linked = false; return; }
                 if (link.LinkTarget != null) link.Delete();
+                else if (link.Exists || Directory.Exists(androidPath)) { _linked = false; return; }
                 Directory.CreateDirectory(Path.GetDirectoryName(androidPath));
                 File.CreateSymbolicLink(androidPath, target);
                 _linked = true;

@@ -68,7 +68,7 @@ namespace Mobile3.Tests
                 connection.Insert(new UserMetadata { Email = Officer, Password = OfficerPassword, RememberMe = true, SilenceDetectionThreshold = .15 });
             }
 
-            StartApp();
+            Phone.Start();
 
             Assert.True(Phone.WaitFor(() => Phone.Page is RecordPage), Phone.Show());
             var stored = new SQLiteConnection(Database).Table<UserMetadata>().Single();

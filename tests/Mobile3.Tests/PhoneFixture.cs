@@ -18,8 +18,11 @@ namespace Mobile3.Tests
 
         public virtual void Dispose()
         {
+            var crash = _phone == null ? null : AndroidHost.Device.MainThread.Crash;
             _phone?.Dispose();
             if (Directory.Exists(DataFolder)) Directory.Delete(DataFolder, true);
+            // What the app threw on its main thread and nothing caught would have closed it.
+            Assert.Null(crash);
         }
     }
 }
