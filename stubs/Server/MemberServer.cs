@@ -41,7 +41,7 @@ namespace Server
                 var login = await Read<JObject>(request);
                 var account = state.Accounts.FirstOrDefault(a => string.Equals((string)a["email"], (string)login?["Email"], StringComparison.OrdinalIgnoreCase)
                     && (string)a["password"] == (string)login?["Password"]);
-                if (account == null) return Results.BadRequest("Invalid email or password");
+                if (account == null) return Refuse(400, "Invalid email or password");
                 var token = Guid.NewGuid().ToString("N");
                 lock (state) state.Tokens[token] = account;
                 return Results.Text(token);
@@ -84,7 +84,7 @@ namespace Server
                 return Authorized(state, request, id, account =>
                 {
                     if (create == null || !account["jobTypeIds"].Values<int>().Contains((int?)create["JobTypeId"] ?? 0))
-                        return Results.BadRequest("Unknown job type");
+                        return Refuse(400, "Unknown job type");
                     var upload = create["FileUploadMetadatas"]?.FirstOrDefault();
                     var job = new JObject
                     {
@@ -112,9 +112,9 @@ namespace Server
             app.MapPost("/customer/{id:int}/job/{jobId:int}/sendcompletedemail", (HttpRequest request, int id, int jobId) =>
                 Authorized(state, request, id, account =>
                 {
-                    if (((JArray)account["activeJobs"]).Any(j => (int)j["Id"] == jobId)) return Results.BadRequest("the job is not complete yet");
+                    if (((JArray)account["activeJobs"]).Any(j => (int)j["Id"] == jobId)) return Refuse(400, "the job is not complete yet");
                     var job = ((JArray)account["completedJobs"]).FirstOrDefault(j => (int)j["Id"] == jobId);
-                    if (job == null) return Results.NotFound("no such job for this customer");
+                    if (job == null) return Refuse(404, "no such job for this customer");
                     lock (state) state.SentEmails.Add($"{account["email"]}: {job["JobIdentifier"]}");
                     return Results.Text("");
                 }));
@@ -124,7 +124,7 @@ namespace Server
                 Authorized(state, request, id, account =>
                 {
                     var job = ((JArray)account["completedJobs"]).FirstOrDefault(j => (int)j["Id"] == jobId);
-                    if (job == null) return Results.NotFound("no such job for this customer");
+                    if (job == null) return Refuse(404, "no such job for this customer");
                     var path = state.SeedFile((string)job["documentFile"]);
                     return Results.File(path, "application/octet-stream", Path.GetFileName(path));
                 }));
@@ -137,7 +137,7 @@ namespace Server
                 var word = await Read<string>(request);
                 return Authorized(state, request, id, account =>
                 {
-                    if (string.IsNullOrWhiteSpace(word)) return Results.BadRequest("The word is empty");
+                    if (string.IsNullOrWhiteSpace(word)) return Refuse(400, "The word is empty");
                     var entry = new JObject { ["Id"] = state.NextWordId(), ["Word"] = word, ["CustomerId"] = id, ["CreatedDateTime"] = DateTime.Now };
                     lock (state) ((JArray)account["words"]).Add(entry);
                     return Json(entry);
@@ -148,7 +148,7 @@ namespace Server
                 Authorized(state, request, id, account =>
                 {
                     var word = ((JArray)account["words"]).FirstOrDefault(w => (int)w["Id"] == wordId);
-                    if (word == null) return Results.NotFound("no such word");
+                    if (word == null) return Refuse(404, "no such word");
                     lock (state) word.Remove();
                     return Results.Ok();
                 }));
@@ -168,7 +168,7 @@ namespace Server
         {
             var account = Account(state, request);
             if (account == null) return Results.Unauthorized();
-            if (customerId == null) return Results.NotFound("no customer for this account");
+            if (customerId == null) return Refuse(404, "no customer for this account");
             if (customerId != CustomerId(account)) return Results.StatusCode(403);
             return answer(account);
         }
@@ -190,6 +190,9 @@ namespace Server
             copy.Remove(property);
             return copy;
         }
+
+        /// <summary>A refusal whose body says why, as plain text.</summary>
+        static IResult Refuse(int status, string why) => Results.Text(why, "text/plain", statusCode: status);
 
         static IResult Json(JToken token) => Results.Content(token.ToString(Formatting.None), MediaTypeNames.Application.Json);
     }

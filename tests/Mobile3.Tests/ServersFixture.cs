@@ -36,16 +36,15 @@ namespace Mobile3.Tests
         }
 
         public string BlobConnection { get; }
-        public string ApiUrl { get; private set; }
+        readonly int _apiPort = FreePort();
+        public string ApiUrl => $"http://127.0.0.1:{_apiPort}";
 
         /// <summary>A fresh server with the seed's state (what earlier tests added is gone).</summary>
         public void Start()
         {
             _server?.StopAsync().Wait();
-            var port = FreePort();
-            _server = MemberServer.Create(port, Path.Combine(RepositoryRoot(), "stubs", "Server", "seed", "seed.json"), BlobConnection);
+            _server = MemberServer.Create(_apiPort, Path.Combine(RepositoryRoot(), "stubs", "Server", "seed", "seed.json"), BlobConnection);
             _server.StartAsync().Wait();
-            ApiUrl = $"http://127.0.0.1:{port}";
             Environment.SetEnvironmentVariable("MOBILE3_BLOB_CONNECTION", BlobConnection);
             Environment.SetEnvironmentVariable("MOBILE3_AUTH_API_URL", ApiUrl);
             Environment.SetEnvironmentVariable("MOBILE3_MEMBER_API_URL", ApiUrl);
