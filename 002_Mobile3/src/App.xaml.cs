@@ -24,11 +24,13 @@ namespace Mobile3
 
 			InitializeComponent();
 
+			// The caching service comes first: the repositories take it when they are made.
+			DependencyService.RegisterSingleton(new CachingService());
+
 			DependencyService.RegisterSingleton(new AudioMetadataRepository());
 			DependencyService.RegisterSingleton(new PhotoMetadataRepository());
 			DependencyService.RegisterSingleton(new UserMetadataRepository());
 
-			DependencyService.RegisterSingleton(new CachingService());
 			DependencyService.RegisterSingleton(new ApiService());
 		}
 

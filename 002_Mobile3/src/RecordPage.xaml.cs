@@ -480,9 +480,9 @@ namespace Mobile3
                     }
                     else if(_userMetadata.RecordingMode == RecordingMode.Overwrite)
                     {
-                        // startPos is measured from the start of the file, so the overwrite begins
-                        // 44 bytes earlier than the matching point in the audio data.
-                        fs.Position = startPos;
+                        // startPos counts data bytes, so the overwrite begins 44 bytes into the
+                        // file, after the header.
+                        fs.Position = startPos + 44;
                         recordFs.CopyTo(fs);
                         fs.Close();
                     }
@@ -491,10 +491,10 @@ namespace Mobile3
                         var tempPath = Path.Combine(Utility.GetAudioFolderPath(), "tempfile.wav");
                         using (var stream = new FileStream(tempPath, FileMode.Create, FileAccess.ReadWrite, FileShare.ReadWrite))
                         {
-                            // After CopyStream, fs is left at startPos, so the later
-                            // fs.CopyTo(stream) writes only the remainder. Head, new recording and
-                            // tail end up in that order.
-                            CopyStream(fs, stream, startPos);
+                            // The header and the first startPos data bytes are copied; fs is then
+                            // left there, so the later fs.CopyTo(stream) writes only the remainder.
+                            // Head, new recording and tail end up in that order.
+                            CopyStream(fs, stream, startPos + 44);
                             recordFs.CopyTo(stream);
                             fs.CopyTo(stream);
                             stream.Flush();
@@ -515,7 +515,7 @@ namespace Mobile3
                     // byteRate is sample rate times 2 bytes per 16-bit sample times channels. For
                     // example, 44,100 Hz mono gives 88,200 bytes per second.
                     var byteRate = 16 * sampleRateInBits * channels / 8;
-                    Utility.WriteWaveFileHeader(fs, fs.Length, fs.Length + 36, sampleRateInBits, channels, byteRate);
+                    Utility.WriteWaveFileHeader(fs, fs.Length - 44, fs.Length - 8, sampleRateInBits, channels, byteRate);
                     fs.Close();
                     recordFs.Close();
                 }

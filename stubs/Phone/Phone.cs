@@ -277,7 +277,8 @@ namespace Phone
         {
             Host.MainThread.Invoke(() => { foreach (var activity in Host.Activities.AsEnumerable().Reverse().ToList()) activity.Finish(); });
             Settle();
-            ((MessagingCenter)MessagingCenter.Instance).GetType().GetMethod("ClearSubscribers", BindingFlags.Instance | BindingFlags.NonPublic)?.Invoke(MessagingCenter.Instance, null);
+            var clear = typeof(MessagingCenter).GetMethod("ClearSubscribers", BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
+            clear.Invoke(clear.IsStatic ? null : MessagingCenter.Instance, null);
         }
     }
 }

@@ -47,6 +47,10 @@ namespace Mobile3.Tests
 
         protected T Element<T>(string name) where T : Element => Phone.OnMain(() => (T)Phone.Find(name));
 
+        /// <summary>A named element of the page, shown or not.</summary>
+        protected T Field<T>(string name) where T : Element => Phone.OnMain(() =>
+            (T)Phone.Page.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(Phone.Page));
+
         protected string Text(string name) => Phone.OnMain(() => Phone.Find(name) switch
         {
             Label label => label.Text,
