@@ -46,7 +46,9 @@ namespace Mobile3
                     {
                         PositionInAudio = timespan.ToString(@"hh\:mm\:ss"),
                         ImageSource = ImageSource.FromStream(() =>  new System.IO.MemoryStream(System.IO.File.ReadAllBytes(filepath))),
-                         Index = index,
+                         // The recorder deletes by the photo's place in its own list, which is not
+                         // sorted by position.
+                         Index = photoMetadatas.IndexOf(item),
                     });
 
                     index ++;

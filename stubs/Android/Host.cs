@@ -30,7 +30,7 @@ namespace AndroidHost
 
         public static MainThread MainThread { get; private set; }
         public static readonly List<Activity> Activities = new List<Activity>();
-        public static readonly HashSet<string> GrantedPermissions = new HashSet<string>();
+        public static HashSet<string> GrantedPermissions => DeviceRequests.GrantedPermissions;
         public static Android.Content.Res.Configuration Configuration { get; } = new Android.Content.Res.Configuration { ScreenWidthDp = 411, ScreenHeightDp = 731 };
 
         /// <summary>Starts the device: data folder, manifest and main thread. Called once by the phone.</summary>

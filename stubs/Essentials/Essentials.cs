@@ -17,6 +17,9 @@ namespace Xamarin.Essentials
             return Console.ReadLine();
         };
 
+        /// <summary>The permissions the user has granted on this device.</summary>
+        public static readonly HashSet<string> GrantedPermissions = new HashSet<string>();
+
         internal static string Ask(string kind, string detail) => Handler(kind, detail);
 
         internal static bool IsYes(string answer) =>
@@ -69,7 +72,7 @@ namespace Xamarin.Essentials
 
     public static class Permissions
     {
-        static readonly HashSet<Type> Granted = new HashSet<Type>();
+        static HashSet<string> Granted => DeviceRequests.GrantedPermissions;
 
         public abstract class BasePermission
         {
@@ -83,7 +86,7 @@ namespace Xamarin.Essentials
         {
             lock (Granted)
             {
-                return Task.FromResult(Granted.Contains(typeof(TPermission)) ? PermissionStatus.Granted : PermissionStatus.Denied);
+                return Task.FromResult(Granted.Contains(typeof(TPermission).Name) ? PermissionStatus.Granted : PermissionStatus.Denied);
             }
         }
 
@@ -96,7 +99,7 @@ namespace Xamarin.Essentials
 
             lock (Granted)
             {
-                Granted.Add(typeof(TPermission));
+                Granted.Add(typeof(TPermission).Name);
             }
             return Task.FromResult(PermissionStatus.Granted);
         }

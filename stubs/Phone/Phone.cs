@@ -169,14 +169,21 @@ namespace Phone
                 ?? throw new InvalidOperationException("Not on the screen: " + nameOrText);
         }
 
-        /// <summary>The button of a list row, the row found by one of its texts, the button by its place in the row.</summary>
-        public Element FindInRow(string rowText, int buttonIndex)
+        /// <summary>A control of a list row (button or check box), the row found by one of its texts, the control by its place in the row.</summary>
+        public Element FindInRow(string rowText, int controlIndex)
         {
             var label = Shown().Select(s => s.element).OfType<Label>().First(l => Matches(l.Text, rowText) && RowOf(l) != null);
-            return Walk(RowOf(label)).OfType<Button>().ElementAt(buttonIndex);
+            return Walk(RowOf(label)).Where(e => e is Button || e is CheckBox).ElementAt(controlIndex);
         }
 
-        public void TapInRow(string rowText, int buttonIndex) => OnMain(() => ((IButtonController)FindInRow(rowText, buttonIndex)).SendClicked());
+        public void TapInRow(string rowText, int controlIndex) => OnMain(() =>
+        {
+            switch (FindInRow(rowText, controlIndex))
+            {
+                case Button button: ((IButtonController)button).SendClicked(); break;
+                case CheckBox box: box.IsChecked = !box.IsChecked; break;
+            }
+        });
 
         static bool Touchable(Element e) => e is Button || e is Cell || e is Switch || e is CheckBox || e is ImageButton;
 
@@ -268,7 +275,7 @@ namespace Phone
         static string DisplayOf(Picker picker, object item)
         {
             var probe = new Label { BindingContext = item };
-            probe.SetBinding(Label.TextProperty, (BindingBase)picker.ItemDisplayBinding);
+            probe.SetBinding(Label.TextProperty, ((Binding)picker.ItemDisplayBinding).Path);
             return probe.Text;
         }
 
