@@ -151,5 +151,48 @@ namespace Mobile3.Tests
             Assert.True(Phone.WaitFor(() => Field<StackLayout>("saveSubmitAndOptionsContainer").IsVisible));
             Assert.InRange(Samples(RecordedFile()).Length / 8, 2000, 4000);
         }
+    
+        [Fact]
+        public void SubmitSavesTheTakeFirstAndTheRecorderIsResetAfterTheJob()
+        {
+            LogIn();
+            Microphone("take.wav", 10, 1000);
+            Answer("y");
+            Record(500);
+            Answer("Street interview");
+
+            Phone.Tap("Submit");
+
+            Assert.True(Phone.WaitFor(() => Phone.Page is JobSubmitPage && Field<Button>("submitButton").IsVisible));
+            Assert.Equal("Street interview", Text("customFilenameEntry"));
+            Phone.Tap("submitButton");
+            Assert.True(Shows("alert", "Success: Job submitted", 30000));
+            Assert.True(Phone.WaitFor(() => Phone.Page is RecordPage && !Field<StackLayout>("saveSubmitAndOptionsContainer").IsVisible));
+            Assert.Equal("Save", Field<Button>("saveButton").Text);
+        }
+
+        [Fact]
+        public void LowSpaceWarnsAndDoesNotRecord()
+        {
+            // The device's storage is a small file system of its own, nearly full.
+            Directory.CreateDirectory(DataFolder);
+            var mount = System.Diagnostics.Process.Start("mount", $"-t tmpfs -o size=64m tmpfs {DataFolder}");
+            mount.WaitForExit();
+            Assert.Equal(0, mount.ExitCode);
+            try
+            {
+                LogIn();
+                Phone.Tap("microphoneButton");
+
+                Assert.True(Shows("alert", "Warning: " + AppConstants.LowDiskSpaceWarningMessage));
+                Assert.DoesNotContain(Phone.Events, e => e.StartsWith("permission"));
+                Assert.False(Field<StackLayout>("saveSubmitAndOptionsContainer").IsVisible);
+            }
+            finally
+            {
+                Phone.Dispose();
+                System.Diagnostics.Process.Start("umount", $"-l {DataFolder}").WaitForExit();
+            }
+        }
     }
 }
