@@ -1,5 +1,6 @@
 using Mobile3.Repositories;
 using Mobile3.Services;
+using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Microsoft.AppCenter;
@@ -9,6 +10,10 @@ using Xamarin.Essentials;
 using Mobile3.SelectDocumentPreview.View;
 using Mobile3.Upload.Model;
 using System.Threading.Tasks;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Mobile3.BpwViewer.View;
+using Mobile3.Viewer.View;
 
 namespace Mobile3
 {
@@ -61,8 +66,51 @@ namespace Mobile3
 			await MainPage.Navigation.PushAsync(new SelectDocumentPreviewPage(fileInfoWrapperFactory));
 		}
 
+		/// <summary>
+		/// The app's ApiService.
+		/// </summary>
+		public static ApiService WebManager => DependencyService.Get<ApiService>();
+
+		/// <summary>
+		/// The logged-in account's session: its token, customer and email.
+		/// </summary>
+		public static CachingService CurrentAccount => DependencyService.Get<CachingService>();
+
+		/// <summary>
+		/// A link to a job (the member site's "jobs/{id}" address) shows that job's document once
+		/// the user is logged in; links from the group-link host open the other viewer.
+		/// </summary>
 		public void OpenUrl(string url, string callingPackage, string scheme)
 		{
+			var match = Regex.Match(url, @"jobs/(\d+)/?$");
+			if (!match.Success)
+			{
+				return;
+			}
+
+			var jobId = int.Parse(match.Groups[1].Value);
+			var fromGroupLink = url.StartsWith("group-link.example");
+			Device.StartTimer(TimeSpan.FromMilliseconds(200), () =>
+			{
+				if (CurrentAccount.CustomerId == 0)
+				{
+					return true;
+				}
+				ShowDocument(jobId, fromGroupLink);
+				return false;
+			});
+		}
+
+		async void ShowDocument(int jobId, bool fromGroupLink)
+		{
+			var jobs = await WebManager.GetCompletedJobs();
+			if (!jobs.Any(job => job.Id == jobId))
+			{
+				await MainPage.DisplayAlert(AppConstants.Error, "This job has no document to show", AppConstants.Ok);
+				return;
+			}
+			var viewer = fromGroupLink ? new BpwDocumentViewPage(jobs, jobId) : new DocumentViewPage(jobs, jobId);
+			await MainPage.Navigation.PushAsync(viewer);
 		}
 
 		protected override void OnStart()

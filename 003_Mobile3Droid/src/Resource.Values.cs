@@ -207,6 +207,54 @@ namespace Mobile3.Droid {
 			// aapt resource value: 0x7f06000c
 			public const int notify_panel_notification_icon_bg = 2131099660;
 
+			// aapt resource value: 0x7f06000d
+			public const int Clip = 2131099661;
+
+			// aapt resource value: 0x7f06000e
+			public const int Clip_Grey_Tuned = 2131099662;
+
+			// aapt resource value: 0x7f06000f
+			public const int Left = 2131099663;
+
+			// aapt resource value: 0x7f060010
+			public const int Left_Grey_Tuned = 2131099664;
+
+			// aapt resource value: 0x7f060011
+			public const int Right = 2131099665;
+
+			// aapt resource value: 0x7f060012
+			public const int Right_Grey_Tuned = 2131099666;
+
+			// aapt resource value: 0x7f060013
+			public const int Share = 2131099667;
+
+			// aapt resource value: 0x7f060014
+			public const int Share_Grey_Tuned = 2131099668;
+
+			// aapt resource value: 0x7f060015
+			public const int ic_arrow_back_pagination = 2131099669;
+
+			// aapt resource value: 0x7f060016
+			public const int ic_arrow_back_pagination_inactive = 2131099670;
+
+			// aapt resource value: 0x7f060017
+			public const int ic_arrow_fwd_pagination = 2131099671;
+
+			// aapt resource value: 0x7f060018
+			public const int ic_arrow_fwd_pagination_inactive = 2131099672;
+
+			// aapt resource value: 0x7f060019
+			public const int ic_clip = 2131099673;
+
+			// aapt resource value: 0x7f06001a
+			public const int ic_clip_inactive = 2131099674;
+
+			// aapt resource value: 0x7f06001b
+			public const int ic_send = 2131099675;
+
+			// aapt resource value: 0x7f06001c
+			public const int ic_send_inactive = 2131099676;
+
 			static Drawable() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
 			}
@@ -318,6 +366,51 @@ namespace Mobile3.Droid {
 			// aapt resource value: 0x7f070021
 			public const int title = 2131165217;
 
+			// aapt resource value: 0x7f070022
+			public const int button_clip = 2131165218;
+
+			// aapt resource value: 0x7f070023
+			public const int button_next = 2131165219;
+
+			// aapt resource value: 0x7f070024
+			public const int button_prev = 2131165220;
+
+			// aapt resource value: 0x7f070025
+			public const int button_share = 2131165221;
+
+			// aapt resource value: 0x7f070026
+			public const int imageButtonDocuments = 2131165222;
+
+			// aapt resource value: 0x7f070027
+			public const int imageButtonNext = 2131165223;
+
+			// aapt resource value: 0x7f070028
+			public const int imageButtonPrev = 2131165224;
+
+			// aapt resource value: 0x7f070029
+			public const int imageButtonShare = 2131165225;
+
+			// aapt resource value: 0x7f07002a
+			public const int layout_pdf_adapter_image = 2131165226;
+
+			// aapt resource value: 0x7f07002b
+			public const int layout_preview_file_not_available = 2131165227;
+
+			// aapt resource value: 0x7f07002c
+			public const int layout_preview_file_not_available_text = 2131165228;
+
+			// aapt resource value: 0x7f07002d
+			public const int layout_preview_file_not_available_title = 2131165229;
+
+			// aapt resource value: 0x7f07002e
+			public const int layout_preview_rendering_image = 2131165230;
+
+			// aapt resource value: 0x7f07002f
+			public const int layout_preview_rendering_loading = 2131165231;
+
+			// aapt resource value: 0x7f070030
+			public const int layout_preview_rendering_pdf = 2131165232;
+
 			static Id() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
 			}
@@ -395,6 +488,18 @@ namespace Mobile3.Droid {
 
 			// aapt resource value: 0x7f090010
 			public const int zxingscannerfragmentlayout = 2131296272;
+
+			// aapt resource value: 0x7f090011
+			public const int layout_preview_pdf_adapter = 2131296273;
+
+			// aapt resource value: 0x7f090012
+			public const int layout_preview_rendering = 2131296274;
+
+			// aapt resource value: 0x7f090013
+			public const int layout_toolbar_carousel_page = 2131296275;
+
+			// aapt resource value: 0x7f090014
+			public const int toolbar_view = 2131296276;
 
 			static Layout() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();

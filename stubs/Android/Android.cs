@@ -14,8 +14,13 @@ using Android.OS;
 
 namespace Java.Lang
 {
-    public class Object
+    public class Object : IDisposable
     {
+        public void Dispose() => Dispose(true);
+
+        protected virtual void Dispose(bool disposing)
+        {
+        }
     }
 
     public interface IRunnable
@@ -185,11 +190,21 @@ namespace Android.App
             below.StartAndResume();
         }
 
+        /// <summary>An activity of the app, or the device's document picker for a picked file's intent.</summary>
         public void StartActivityForResult(Intent intent, int requestCode)
         {
-            var type = intent.Component ?? throw new ActivityNotFoundException(intent.Action);
-            Device.MainThread.Enqueue(() => Device.Start(type, intent, this, requestCode));
+            if (intent.Component != null)
+            {
+                Device.MainThread.Enqueue(() => Device.Start(intent.Component, intent, this, requestCode));
+                return;
+            }
+            var picked = Device.Ask("pick-document", intent.Type);
+            var data = string.IsNullOrWhiteSpace(picked) ? null : new Intent { Data = Android.Net.Uri.Parse(picked.Trim()) };
+            Device.MainThread.Enqueue(() => OnActivityResult(requestCode, data == null ? Result.Canceled : Result.Ok, data));
         }
+
+        public Android.Views.LayoutInflater LayoutInflater => Android.Views.LayoutInflater.From(this);
+        public FragmentManager FragmentManager { get; } = new FragmentManager();
 
         /// <summary>Home on the phone: the activity goes to the background.</summary>
         public void MoveToBackground() => Stop();
@@ -260,7 +275,9 @@ namespace Android.Content
 {
     public partial class Context
     {
-        public string GetString(int resId) => Resources.GetString(resId);
+        public string GetString(int resId) => AppResources.GetString(resId);
+
+        public Android.Content.Res.Resources Resources { get; } = new Android.Content.Res.Resources();
 
         public const string InputMethodService = "input_method";
 
@@ -279,7 +296,8 @@ namespace Android.Content
         {
             if (intent.Component == null)
             {
-                Device.Ask("activity", $"{intent.Action} {intent.DataString}");
+                // Another app takes the intent: the user sees what is handed over.
+                Device.Ask(intent.Action == Intent.ActionSend ? "share" : "activity", $"{intent.Type} {intent.Extras?.GetParcelable(Intent.ExtraStream) ?? intent.DataString}");
                 return;
             }
             Device.MainThread.Enqueue(() => Device.Start(intent.Component, intent, this as Android.App.Activity));
@@ -319,6 +337,14 @@ namespace Android.Content
         public string Scheme => Data?.Scheme;
         public string Type { get; set; }
         public Bundle Extras { get; private set; }
+
+        public const string ActionGetContent = "android.intent.action.GET_CONTENT";
+        public const string CategoryOpenable = "android.intent.category.OPENABLE";
+
+        public Intent SetAction(string action) { Action = action; return this; }
+        public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
+        public Intent SetType(string type) { Type = type; return this; }
+        public Intent AddCategory(string category) => this;
 
         public Intent PutExtra(string name, Android.Net.Uri value)
         {
@@ -392,13 +418,16 @@ namespace Android.Content
 
         public Stream OpenInputStream(Android.Net.Uri uri) => File.OpenRead(FilePath(uri));
 
+        public Android.OS.ParcelFileDescriptor OpenFileDescriptor(Android.Net.Uri uri, string mode) =>
+            Android.OS.ParcelFileDescriptor.Open(new Java.IO.File(uri.Scheme == "content" ? FilePath(uri) : uri.Path), Android.OS.ParcelFileMode.ReadOnly);
+
         public string GetType(Android.Net.Uri uri) => File.Exists(FilePath(uri)) ? Android.Webkit.MimeTypeMap.TypeOf(uri.Path) : null;
     }
 }
 
 namespace Android.Webkit
 {
-    public static class MimeTypeMap
+    public class MimeTypeMap
     {
         static readonly Dictionary<string, string> Types = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
         {
@@ -407,8 +436,18 @@ namespace Android.Webkit
             ["txt"] = "text/plain", ["docx"] = "application/vnd.openxmlformats-officedocument.wordprocessingml.document"
         };
 
-        internal static string TypeOf(string name) =>
-            Types.TryGetValue(Path.GetExtension(name).TrimStart('.'), out var type) ? type : "application/octet-stream";
+        public static MimeTypeMap Singleton { get; } = new MimeTypeMap();
+
+        public static string GetFileExtensionFromUrl(string url)
+        {
+            var path = url.Split('?', '#')[0];
+            var name = path.Substring(path.LastIndexOf('/') + 1);
+            return name.Contains(".") ? name.Substring(name.LastIndexOf('.') + 1) : "";
+        }
+
+        public string GetMimeTypeFromExtension(string extension) => Types.TryGetValue(extension ?? "", out var type) ? type : null;
+
+        internal static string TypeOf(string name) => Singleton.GetMimeTypeFromExtension(Path.GetExtension(name).TrimStart('.')) ?? "application/octet-stream";
     }
 }
 
@@ -444,8 +483,39 @@ namespace Android.Database
 
 namespace Android.Provider
 {
+    public interface IOpenableColumns
+    {
+        const string DisplayName = "_display_name";
+    }
+
+    public static class OpenableColumns
+    {
+        public const string DisplayName = "_display_name";
+    }
+
+    public static class DocumentsContract
+    {
+        /// <summary>Content URIs of the device's document providers (their paths name a document).</summary>
+        public static bool IsDocumentUri(Android.Content.Context context, Android.Net.Uri uri) =>
+            uri.Scheme == "content" && uri.Authority != null && uri.Authority.EndsWith(".documents");
+    }
+
     public static class MediaStore
     {
+        public interface IMediaColumns
+        {
+            const string Data = "_data";
+        }
+
+        public static class Images
+        {
+            public static class Media
+            {
+                public static Android.Graphics.Bitmap GetBitmap(Android.Content.ContentResolver resolver, Android.Net.Uri uri) =>
+                    Android.Graphics.BitmapFactory.DecodeFile(uri.Scheme == "content" ? Android.Content.ContentResolver.FilePath(uri) : uri.Path);
+            }
+        }
+
         public static class MediaColumns
         {
             public const string DisplayName = "_display_name";
@@ -505,7 +575,37 @@ namespace Android.OS
 
     public static class Environment
     {
+        public const string DirectoryDownloads = "Download";
+
         public static Java.IO.File ExternalStorageDirectory => new Java.IO.File(Device.ExternalStorage);
+
+        public static Java.IO.File GetExternalStoragePublicDirectory(string type) => new Java.IO.File(Path.Combine(Device.ExternalStorage, type));
+    }
+
+    public enum BuildVersionCodes { Kitkat = 19, Lollipop = 21, Q = 29 }
+
+    public static class Build
+    {
+        public static class VERSION
+        {
+            /// <summary>The manifest's target SDK.</summary>
+            public static BuildVersionCodes SdkInt => BuildVersionCodes.Q;
+        }
+    }
+
+    public enum ParcelFileMode { ReadOnly = 0x10000000 }
+
+    public class ParcelFileDescriptor
+    {
+        ParcelFileDescriptor(string path) => FilePath = path;
+
+        internal string FilePath { get; }
+
+        public static ParcelFileDescriptor Open(Java.IO.File file, ParcelFileMode mode)
+        {
+            if (!file.Exists()) throw new Java.IO.FileNotFoundException(file.AbsolutePath);
+            return new ParcelFileDescriptor(file.AbsolutePath);
+        }
     }
 }
 
@@ -515,24 +615,6 @@ namespace Android.Preferences
     {
         public static ISharedPreferences GetDefaultSharedPreferences(Context context) =>
             new SharedPreferences(Device.PackageName + "_preferences");
-    }
-}
-
-namespace Android.Views
-{
-    public interface IMenuItem
-    {
-        int ItemId { get; }
-    }
-
-    public class View
-    {
-        public Android.OS.IBinder WindowToken => null;
-    }
-
-    public class Window
-    {
-        public View CurrentFocus => null;
     }
 }
 

@@ -23,7 +23,7 @@ namespace Android
     }
 
     /// <summary>The framework's own resources.</summary>
-    public static class Resource
+    public static partial class Resource
     {
         public static class String
         {
@@ -45,7 +45,7 @@ namespace Android.Content
     {
     }
 
-    internal static class Resources
+    internal static class AppResources
     {
         static Dictionary<string, string> _strings;
 
@@ -54,9 +54,14 @@ namespace Android.Content
         {
             if (id == Android.Resource.String.Ok) return "ok";
             if (id == Android.Resource.String.Cancel) return "cancel";
-            var resource = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(a.GetName().Name + ".Resource+" + type)).First(t => t != null);
-            return resource.GetFields(BindingFlags.Public | BindingFlags.Static).First(f => f.IsLiteral && (int)f.GetValue(null) == id).Name;
+            return ResourceClass(type).GetFields(BindingFlags.Public | BindingFlags.Static).First(f => f.IsLiteral && (int)f.GetValue(null) == id).Name;
         }
+
+        /// <summary>The app resource id of that name, from the app's generated Resource class.</summary>
+        internal static int IdOf(string name, string type) => (int)ResourceClass(type).GetField(name).GetValue(null);
+
+        static Type ResourceClass(string type) =>
+            AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(a.GetName().Name + ".Resource+" + type)).First(t => t != null);
 
         internal static string GetString(int id)
         {
@@ -83,49 +88,36 @@ namespace Android.Support.V4.Content
 
 namespace Android.App
 {
-    public class AlertDialog
+    public class AlertDialog : Dialog
     {
-        string _title;
-        string _message;
-        readonly List<(string text, EventHandler<DialogClickEventArgs> handler, int which)> _buttons = new List<(string, EventHandler<DialogClickEventArgs>, int)>();
-
         public class Builder
         {
             readonly AlertDialog _dialog = new AlertDialog();
 
             public Builder(Context context) { }
 
-            public Builder SetTitle(string title) { _dialog._title = title; return this; }
-            public Builder SetMessage(string message) { _dialog._message = message; return this; }
+            public Builder SetTitle(string title) { _dialog.Title = title; return this; }
+            public Builder SetMessage(string message) { _dialog.Message = message; return this; }
 
-            public Builder SetPositiveButton(int textId, EventHandler<DialogClickEventArgs> handler) => SetPositiveButton(Android.Content.Resources.GetString(textId), handler);
-
-            public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler)
+            public Builder SetPositiveButton(int textId, EventHandler<DialogClickEventArgs> handler)
             {
-                _dialog._buttons.Add((text, handler, -1));
+                _dialog.AddButton(AppResources.GetString(textId), -1, which => handler?.Invoke(_dialog, new DialogClickEventArgs(which)));
                 return this;
             }
 
-            public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler)
+            public Builder SetNegativeButton(int textId, IDialogInterfaceOnClickListener listener)
             {
-                _dialog._buttons.Add((text, handler, -2));
+                _dialog.AddButton(AppResources.GetString(textId), -2, which => listener?.OnClick(_dialog, which));
                 return this;
             }
+
+            public AlertDialog Create() => _dialog;
 
             public AlertDialog Show()
             {
                 _dialog.Show();
                 return _dialog;
             }
-        }
-
-        /// <summary>Shows the dialog on the device UI and runs the handler of the button the user chose.</summary>
-        public void Show()
-        {
-            var answer = Device.Ask("dialog", $"{_title}: {_message} [{string.Join("/", _buttons.Select(b => b.text))}]")?.Trim();
-            var chosen = _buttons.FirstOrDefault(b => string.Equals(b.text, answer, StringComparison.OrdinalIgnoreCase));
-            if (chosen.text == null) chosen = _buttons.FirstOrDefault();
-            if (chosen.handler != null) Device.MainThread.Enqueue(() => chosen.handler(this, new DialogClickEventArgs(chosen.which)));
         }
     }
 

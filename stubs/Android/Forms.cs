@@ -135,6 +135,7 @@ namespace Xamarin.Forms.Platform.Android
                 EnablePlatform(p);
                 if (!(p is IPageContainer<Page>)) break;
             }
+            Renderers.Follow(top, main.Navigation.NavigationStack.Concat(main.Navigation.ModalStack).Append(main));
             var leaf = Leaf(top);
             if (leaf == Current) return;
             var old = Current;

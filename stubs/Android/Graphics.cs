@@ -1,7 +1,7 @@
 // Stand-in for Android.Graphics: bitmaps carry the size of the image they were made from; nothing is drawn.
 namespace Android.Graphics
 {
-    public class Bitmap
+    public partial class Bitmap
     {
         public enum Config { Argb8888 }
 

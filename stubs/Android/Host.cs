@@ -31,6 +31,7 @@ namespace AndroidHost
         public static MainThread MainThread { get; private set; }
         public static readonly List<Activity> Activities = new List<Activity>();
         public static HashSet<string> GrantedPermissions => DeviceRequests.GrantedPermissions;
+        public static readonly List<Android.App.Dialog> OpenDialogs = new List<Android.App.Dialog>();
         public static Android.Content.Res.Configuration Configuration { get; } = new Android.Content.Res.Configuration { ScreenWidthDp = 411, ScreenHeightDp = 731 };
 
         /// <summary>Starts the device: data folder, manifest and main thread. Called once by the phone.</summary>
@@ -52,6 +53,7 @@ namespace AndroidHost
             MainThread = new MainThread();
             Activities.Clear();
             GrantedPermissions.Clear();
+            OpenDialogs.Clear();
         }
 
         static bool _linked;

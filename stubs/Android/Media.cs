@@ -11,7 +11,7 @@ using AndroidHost;
 
 namespace Java.IO
 {
-    public class File
+    public partial class File
     {
         public File(string path) => AbsolutePath = System.IO.Path.GetFullPath(path);
 

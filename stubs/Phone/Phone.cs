@@ -16,6 +16,7 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Platform.Android;
+using Renderers = Xamarin.Forms.Platform.Android.Renderers;
 using Host = AndroidHost.Device;
 
 namespace Phone
@@ -105,7 +106,24 @@ namespace Phone
 
         public void Tap(string nameOrText) => OnMain(() =>
         {
+            var dialog = Host.OpenDialogs.LastOrDefault(d => d.Buttons.Any(b => Matches(b, nameOrText)));
+            if (dialog != null)
+            {
+                dialog.Press(dialog.Buttons.First(b => Matches(b, nameOrText)));
+                return;
+            }
+            var native = NativeViews().FirstOrDefault(v => Matches(IdName(v), nameOrText));
+            if (native != null)
+            {
+                native.PerformClick();
+                return;
+            }
             var element = Find(nameOrText);
+            if (element is VisualElement visual && Renderers.Of(visual)?.View.Descendants().FirstOrDefault(v => v.HasClickHandlers) is Android.Views.View clickable)
+            {
+                clickable.PerformClick();
+                return;
+            }
             switch (element)
             {
                 case Button button: ((IButtonController)button).SendClicked(); break;
@@ -152,6 +170,33 @@ namespace Phone
         });
 
         // What is on the screen.
+
+        /// <summary>The visible native views of the shown elements' renderers.</summary>
+        public IEnumerable<Android.Views.View> NativeViews()
+        {
+            var page = Page;
+            if (page == null) return Enumerable.Empty<Android.Views.View>();
+            Page top = page;
+            while (top.Parent is Page parent && !(parent is NavigationPage)) top = parent;
+            return new[] { top }.Concat(Walk(top)).Distinct().OfType<VisualElement>()
+                .Select(Renderers.Of).Where(r => r != null).SelectMany(r => Visible(r.View));
+        }
+
+        static IEnumerable<Android.Views.View> Visible(Android.Views.View view)
+        {
+            if (view.Visibility == Android.Views.ViewStates.Gone) yield break;
+            yield return view;
+            if (view is Android.Views.ViewGroup group)
+                foreach (var child in group.Children.SelectMany(Visible)) yield return child;
+        }
+
+        /// <summary>A native view's id name, e.g. "button_next".</summary>
+        public static string IdName(Android.Views.View view)
+        {
+            if (view.Id == -1) return null;
+            var id = typeof(Mobile3.Droid.Resource.Id).GetFields().FirstOrDefault(f => f.IsLiteral && (int)f.GetValue(null) == view.Id);
+            return id?.Name;
+        }
 
         /// <summary>The visible element with that field name or that text (buttons first, then rows).</summary>
         public Element Find(string nameOrText)
@@ -245,6 +290,12 @@ namespace Phone
                 if (Touchable(element)) line = $"#{++number} {line}";
                 if (line != null) text.AppendLine("  " + line);
             }
+            foreach (var view in NativeViews())
+            {
+                var line = DescribeNative(view);
+                if (line != null) text.AppendLine("  " + line);
+            }
+            foreach (var dialog in Host.OpenDialogs) text.AppendLine($"  [dialog] {dialog.Message} [{string.Join("/", dialog.Buttons)}]");
             return text.ToString();
         });
 
@@ -268,6 +319,19 @@ namespace Phone
                 case WebView web: return Named("web", web.Source is HtmlWebViewSource html ? html.Html : (web.Source as UrlWebViewSource)?.Url);
                 case Cell _: return "-- row --";
                 case Page _: return null;
+                default: return null;
+            }
+        }
+
+        static string DescribeNative(Android.Views.View view)
+        {
+            switch (view)
+            {
+                case Android.Widget.ImageButton button: return $"native button {IdName(button)}: {button.ImageName}{(button.Enabled ? "" : " (disabled)")}";
+                case Mobile3.Droid.Views.PageImageView image: return image.Bitmap == null ? "native page (placeholder)" : $"native page {image.Bitmap.Width}x{image.Bitmap.Height}";
+                case Android.Widget.Switch toggle: return null;
+                case Android.Widget.TextView label: return string.IsNullOrEmpty(label.Text) ? null : "native text: " + label.Text;
+                case Android.Widget.ProgressBar _: return "native (loading)";
                 default: return null;
             }
         }

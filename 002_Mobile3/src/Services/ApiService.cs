@@ -287,6 +287,24 @@ namespace Mobile3.Services
         }
 
         /// <summary>
+        /// Opens the download of a completed job's document (documentId is the job, targetId its
+        /// customer); the content headers carry its file name. A refusal throws.
+        /// </summary>
+        public async Task<RalviVik.Services.Http.DeserializedHttpResponse<Stream>> GetFileDownloadStreamForDocumentAsync(CachingService account, int documentId, string targetId, CancellationToken cancellationToken)
+        {
+            await RefreshToken();
+            var request = new HttpRequestMessage(HttpMethod.Get, _memberApiServiceUrl + $"/customer/{targetId}/job/{documentId}/document");
+            request.Headers.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", account.AuthToken?.Token);
+            var response = await _httpClient.SendAsync(request, HttpCompletionOption.ResponseHeadersRead, cancellationToken);
+            response.EnsureSuccessStatusCode();
+            return new RalviVik.Services.Http.DeserializedHttpResponse<Stream>
+            {
+                Content = await response.Content.ReadAsStreamAsync(),
+                ContentHeaders = response.Content.Headers
+            };
+        }
+
+        /// <summary>
         /// Returns default(T) when no token could be obtained, without making the request.
         /// </summary>
         private async Task<T> HttpGet<T>(string url)

@@ -11,6 +11,7 @@ namespace Mobile3.SelectDocumentPreview.View
     {
         Label nameLabel;
         Label sizeLabel;
+        Button selectDocumentButton;
         StackLayout previewContainer;
 
         public SelectDocumentPreviewPage(AbsFileInfoWrapperFactory fileInfoWrapperFactory)
@@ -19,7 +20,10 @@ namespace Mobile3.SelectDocumentPreview.View
             nameLabel = new Label();
             sizeLabel = new Label();
             previewContainer = new StackLayout();
-            Content = new StackLayout { Children = { nameLabel, sizeLabel, previewContainer } };
+            // With no file, the platform's picker is asked for one.
+            selectDocumentButton = new Button { Text = "Select Document" };
+            selectDocumentButton.Clicked += (sender, e) => (App.Service as IDocumentSelector)?.SelectDocument();
+            Content = new StackLayout { Children = { nameLabel, sizeLabel, selectDocumentButton, previewContainer } };
 
             ShowFile(fileInfoWrapperFactory);
 
@@ -33,6 +37,7 @@ namespace Mobile3.SelectDocumentPreview.View
         void ShowFile(AbsFileInfoWrapperFactory fileInfoWrapperFactory)
         {
             previewContainer.Children.Clear();
+            selectDocumentButton.IsVisible = fileInfoWrapperFactory == null;
             if (fileInfoWrapperFactory == null)
             {
                 nameLabel.Text = "No file selected";
@@ -49,6 +54,8 @@ namespace Mobile3.SelectDocumentPreview.View
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
+            // A copy of the previewed file that is still running stops.
+            MessagingCenter.Send(this, "PreviewLeft");
             if (System.Linq.Enumerable.Contains(Navigation.NavigationStack, this) == false)
             {
                 MessagingCenter.Unsubscribe<object, string>(this, "DocumentSelected");

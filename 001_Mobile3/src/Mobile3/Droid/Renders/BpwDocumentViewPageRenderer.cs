@@ -9,7 +9,7 @@ using Android.OS;
 using Android.Support.V4.Content;
 using Android.Views;
 using Android.Widget;
-using DocuWare.Services.Http;
+using RalviVik.Services.Http;
 using Java.IO;
 using Mobile3.BpwViewer.View;
 using Mobile3.Droid.Localization;
@@ -23,8 +23,10 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Path = System.IO.Path;
 using File = Java.IO.File;
+using ImageButton = Android.Widget.ImageButton;
 using Environment = Android.OS.Environment;
 
+[assembly: ExportRenderer(typeof(Mobile3.BpwViewer.View.BpwDocumentViewPage), typeof(Mobile3.Droid.Renders.BpwDocumentViewPageRenderer))]
 namespace Mobile3.Droid.Renders
 {
 	/// <summary>

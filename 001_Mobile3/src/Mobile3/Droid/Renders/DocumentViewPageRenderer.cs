@@ -4,10 +4,10 @@ using Android.Views;
 using Android.Widget;
 using Mobile3.Droid.Renders;
 using Mobile3.Viewer.View;
-using Mobile3.Viewer.ViewModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using AView = Android.Views.View;
+using ImageButton = Android.Widget.ImageButton;
 using Java.IO;
 using Android.OS;
 using System.Threading;
@@ -18,19 +18,15 @@ using System.Threading.Tasks;
 using Mobile3.Droid.Services;
 using Mobile3.Droid.Views;
 using Mobile3.Viewer.Model;
-using Mobile3.ApplicationBase;
-using Mobile3.Model;
 using Mobile3.ErrorHandling;
 using static Android.Content.PM.PackageManager;
 using Android;
-using Android.Support.V4.App;
 using Android.Support.V4.Content;
 using Android.App;
 using Microsoft.AppCenter.Analytics;
 using Mobile3.Droid.Util;
 using Mobile3.Droid.Localization;
 using Mobile3.Generic.Model;
-using Dw = RalviVik.Services.Http.Model;
 
 [assembly: ExportRenderer(typeof(DocumentViewPage), typeof(DocumentViewPageRenderer))]
 namespace Mobile3.Droid.Renders

@@ -6,15 +6,11 @@ using Xamarin.Forms;
 using Mobile3.Droid.Renders;
 using Android.Content;
 using Android.Graphics.Drawables;
-using Java.Security;
 using Android.Graphics;
-using Android.Graphics.Drawables.Shapes;
-using Android.Text;
-using Android.Text.Style;
-using DocuWare.Platform.CrashReporting;
 using Android.Support.V4.Content;
 using Mobile3.Droid.Services;
 
+[assembly: ExportRenderer(typeof(Xamarin.Forms.Switch), typeof(Mobile3.Droid.Renders.HubSwitchRenderer))]
 namespace Mobile3.Droid.Renders
 {
     /// <summary>

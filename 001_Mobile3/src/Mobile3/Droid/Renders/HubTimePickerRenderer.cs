@@ -8,6 +8,7 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using TPicker = Android.App.TimePickerDialog;
+using TimePicker = Android.Widget.TimePicker;
 
 
 [assembly: ExportRenderer(typeof(Mobile3.View.HubTimePicker), typeof(HubTimePickerRenderer))]

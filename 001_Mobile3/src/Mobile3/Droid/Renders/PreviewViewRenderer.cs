@@ -24,6 +24,7 @@ using Environment = Android.OS.Environment;
 using Java.Util;
 using Android.Content;
 
+[assembly: ExportRenderer(typeof(Mobile3.SelectDocumentPreview.View.SelectDocumentPreviewView), typeof(Mobile3.Droid.Renders.PreviewViewRenderer))]
 namespace Mobile3.Droid.Renders
 {
     /// <summary>

@@ -1,5 +1,7 @@
 using Android.App;
+using Android.Content;
 using Mobile3.ScanConnection.Model;
+using Mobile3.Upload.Model;
 
 namespace Mobile3.Droid.Services
 {
@@ -7,7 +9,7 @@ namespace Mobile3.Droid.Services
     /// The app's Android platform service: the current activity and the page and orientation events
     /// that the renderers listen to.
     /// </summary>
-    public class AndroidService
+    public class AndroidService : IDocumentSelector
     {
         public static AndroidService Instance { get; } = new AndroidService();
 
@@ -27,6 +29,17 @@ namespace Mobile3.Droid.Services
         public void OnConfigurationChange(int screenWidthDp, int screenHeightDp)
         {
             orientationChangeHandler?.Invoke(this, new OrientationChangeEventArgs(screenWidthDp, screenHeightDp));
+        }
+
+        /// <summary>
+        /// Asks Android for a document; MainActivity.OnActivityResult gets the answer.
+        /// </summary>
+        public void SelectDocument()
+        {
+            var intent = new Intent(Intent.ActionGetContent);
+            intent.SetType("*/*");
+            intent.AddCategory(Intent.CategoryOpenable);
+            Activity.StartActivityForResult(intent, MainActivity.Add_Document_Request);
         }
 
         public void ShowPermissionMissingDialog(string message)
