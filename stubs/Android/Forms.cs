@@ -101,6 +101,10 @@ namespace Xamarin.Forms.Platform.Android
             _application?.SendSleep();
         }
 
+        /// <summary>The action bar's up arrow goes back a page.</summary>
+        public override bool OnMenuItemSelected(int featureId, global::Android.Views.IMenuItem item) =>
+            item.ItemId == global::Android.Resource.Id.Home && (_application?.MainPage?.SendBackButtonPressed() ?? false);
+
         /// <summary>The page takes back first (a navigation page pops); otherwise the activity closes.</summary>
         public override void OnBackPressed()
         {

@@ -41,7 +41,8 @@ namespace AndroidHost
             Directory.CreateDirectory(DataFolder);
             Manifest = XDocument.Load(manifestPath);
             // Android's own paths (/storage/emulated/0, /data/user/0) lead into the data folder.
-            Directory.CreateDirectory(Path.Combine(DataFolder, "storage", "emulated", "0"));
+            // The shared storage with its public Download folder, as every Android device has it.
+            Directory.CreateDirectory(Path.Combine(DataFolder, "storage", "emulated", "0", "Download"));
             Directory.CreateDirectory(Path.Combine(DataFolder, "data", "user", "0"));
             LinkAndroidPath("/storage/emulated/0", Path.Combine(DataFolder, "storage", "emulated", "0"));
             LinkAndroidPath("/data/user/0", Path.Combine(DataFolder, "data", "user", "0"));
@@ -172,10 +173,18 @@ namespace AndroidHost
             else Invoke(() => d(state));
         }
 
+        /// <summary>Work posted once the device is switched off is dropped.</summary>
         public void Enqueue(Action work)
         {
             Interlocked.Increment(ref _busy);
-            _queue.Add(work);
+            try
+            {
+                _queue.Add(work);
+            }
+            catch (InvalidOperationException)
+            {
+                Interlocked.Decrement(ref _busy);
+            }
         }
 
         public void PostDelayed(Action work, TimeSpan delay)

@@ -60,6 +60,11 @@ namespace Android
 {
     public static partial class Resource
     {
+        public static class Id
+        {
+            public const int Home = 0x0102002c;
+        }
+
         public static class Attribute
         {
             public const int StateChecked = 0x010100a0;

@@ -158,6 +158,14 @@ namespace Phone
 
         public void Back() => OnMain(() => Activity?.OnBackPressed());
 
+        /// <summary>The action bar's up arrow, a menu item.</summary>
+        public void Up() => OnMain(() => Activity?.OnMenuItemSelected(0, new HomeItem()));
+
+        class HomeItem : Android.Views.IMenuItem
+        {
+            public int ItemId => Android.Resource.Id.Home;
+        }
+
         public void Home() => OnMain(() => Activity?.MoveToBackground());
 
         public void Open() => OnMain(() => Activity?.MoveToForeground());

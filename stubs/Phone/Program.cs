@@ -1,6 +1,6 @@
 // The phone on the console: dotnet run --project stubs/Phone -- [--data DIR] [--mic FILE.wav] [--send PATH-OR-CONTENT-URI] [--view URL]
 // Commands: show, tap NAME-OR-TEXT (or #N, the number shown before a control), type NAME TEXT, toggle NAME, pick NAME INDEX, slide NAME VALUE, back,
-// home, open, rotate, wait MS, quit. Device UI is printed; a question reads its answer from the next line.
+// up, home, open, rotate, wait MS, quit. Device UI is printed; a question reads its answer from the next line.
 using System;
 using System.Globalization;
 using System.IO;
@@ -44,6 +44,7 @@ namespace Phone
                         case "pick": var p = rest.Split(' '); phone.Pick(p[0], int.Parse(p[1])); break;
                         case "slide": var s = rest.Split(' '); phone.Slide(s[0], double.Parse(s[1], CultureInfo.InvariantCulture)); break;
                         case "back": phone.Back(); break;
+                        case "up": phone.Up(); break;
                         case "home": phone.Home(); break;
                         case "open": phone.Open(); break;
                         case "rotate": phone.Rotate(); break;

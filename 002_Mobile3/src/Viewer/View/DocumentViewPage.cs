@@ -19,26 +19,17 @@ namespace Mobile3.Viewer.View
             {
                 var viewerPage = new ViewerPage(job);
                 viewerPage.RendererNotified += (sender, rendererEvent) => NativeToolbarDocument?.updateButtonsState();
+                viewerPage.Appearing += (sender, e) => NativeToolbarDocument?.updateButtonsState();
                 Children.Add(viewerPage);
             }
             CurrentPage = Children.FirstOrDefault(page => ((ViewerPage)page).Job.Id == jobId) ?? Children.FirstOrDefault();
             CurrentPageChanged += (sender, e) => NativeToolbarDocument?.updateButtonsState();
         }
 
-        IToolbarDocument nativeToolbarDocument;
-
         /// <summary>
-        /// The renderer's toolbar; it follows the page as soon as it is set.
+        /// The renderer's toolbar; it follows the page when a job is shown.
         /// </summary>
-        public IToolbarDocument NativeToolbarDocument
-        {
-            get => nativeToolbarDocument;
-            set
-            {
-                nativeToolbarDocument = value;
-                nativeToolbarDocument?.updateButtonsState();
-            }
-        }
+        public IToolbarDocument NativeToolbarDocument { get; set; }
 
         JobFullViewModel CurrentJob => (CurrentPage as ViewerPage)?.Job;
 
