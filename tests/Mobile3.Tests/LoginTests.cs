@@ -74,6 +74,8 @@ namespace Mobile3.Tests
             var stored = new SQLiteConnection(Database).Table<UserMetadata>().Single();
             Assert.StartsWith("enc:", stored.Password);
             Assert.Equal(OfficerPassword, UserMetadataRepository.DecryptPassword(stored.Password));
+            var preferences = Path.Combine(AndroidHost.Device.UserData, "com.evlalin.mobile3", "shared_prefs", "com.evlalin.mobile3_preferences.xml");
+            Assert.Contains("name=\"Encrypt_Update_Key\" value=\"true\"", File.ReadAllText(preferences));
         }
 
         [Fact]

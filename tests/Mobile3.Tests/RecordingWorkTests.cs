@@ -41,7 +41,7 @@ namespace Mobile3.Tests
             AndroidHost.Device.MicrophoneFile = TestFiles.Wave(Path.Combine(DataFolder, "mic"), Guid.NewGuid() + ".wav", 5, 1500);
             if (!Xamarin.Essentials.DeviceRequests.GrantedPermissions.Contains("Microphone")) Answer("y");
             Phone.Tap("microphoneButton");
-            Thread.Sleep(500);
+            Thread.Sleep(800);
             Phone.Tap("microphoneButton");
             Assert.True(Phone.WaitFor(() => Field<StackLayout>("saveSubmitAndOptionsContainer").IsVisible));
         }

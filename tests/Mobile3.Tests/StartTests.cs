@@ -7,13 +7,24 @@ namespace Mobile3.Tests
     public class StartTests : PhoneTest
     {
         [Fact]
-        public void TheLauncherOpensTheLoginPageWithTheManifestsVersion()
+        public void TheLauncherOpensTheLoginPageWithTheManifestsVersionAndStartsTelemetry()
         {
-            Phone.Start();
+            var telemetry = new System.IO.StringWriter();
+            var standardError = System.Console.Error;
+            System.Console.SetError(telemetry);
+            try
+            {
+                Phone.Start();
+            }
+            finally
+            {
+                System.Console.SetError(standardError);
+            }
 
             Assert.True(Phone.WaitFor(() => Phone.Page is LoginPage));
             Assert.Equal("V3.0.0", Phone.OnMain(() => ((Xamarin.Forms.Button)Phone.Find("versionButton")).Text));
             Assert.IsType<Mobile3.Droid.MainActivity>(Phone.Activity);
+            Assert.Contains("AppCenter.Start: Analytics, Crashes, Push", telemetry.ToString());
         }
     }
 }
