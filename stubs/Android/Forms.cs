@@ -120,9 +120,6 @@ namespace Xamarin.Forms.Platform.Android
 
         public static Page Current { get; private set; }
 
-        /// <summary>Raised when another page comes to the screen; the renderers' part hooks in here.</summary>
-        public static event Action<Page> Shown;
-
         public static Page Leaf(Page page)
         {
             while (page is IPageContainer<Page> container && container.CurrentPage != null) page = container.CurrentPage;
@@ -146,7 +143,6 @@ namespace Xamarin.Forms.Platform.Android
             Current = leaf;
             old?.SendDisappearing();
             leaf.SendAppearing();
-            Shown?.Invoke(leaf);
         }
 
         /// <summary>Leaves the screen (the app went to the background or closed) and comes back.</summary>

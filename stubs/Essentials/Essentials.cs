@@ -14,7 +14,7 @@ namespace Xamarin.Essentials
         public static Func<string, string, string> Handler = (kind, detail) =>
         {
             Console.WriteLine($"[{kind}] {detail}");
-            return Console.ReadLine();
+            return kind == "permission" || kind.StartsWith("pick") ? Console.ReadLine() : null;
         };
 
         /// <summary>The permissions the user has granted on this device.</summary>

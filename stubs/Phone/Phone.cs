@@ -24,7 +24,7 @@ namespace Phone
     public class Phone : IDisposable
     {
         /// <summary>The device UI requests that wait for the user's answer; the rest are only shown.</summary>
-        public static readonly string[] Questions = { "confirm", "prompt", "action-sheet", "permission", "pick-photo", "pick-file", "pick-document", "dialog", "time" };
+        public static readonly string[] Questions = { "confirm", "prompt", "action-sheet", "permission", "pick-photo", "pick-file", "pick-document", "time" };
 
         /// <summary>Each device UI request as "kind: detail", in order.</summary>
         public List<string> Events { get; } = new List<string>();

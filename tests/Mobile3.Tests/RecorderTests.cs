@@ -67,6 +67,8 @@ namespace Mobile3.Tests
             Answer("y");
             Record(1000);
 
+            // The level meter shows the microphone's level: samples of 1000 are 1000/32768 of full scale.
+            Assert.Equal(1000 / 32768.0, Field<ProgressBar>("audioLevelProgressBar").Progress, 4);
             var wav = RecordedFile();
             AssertHeaderFits(wav);
             var first = Samples(wav);
