@@ -129,18 +129,13 @@ namespace Phone
                 case Button button: ((IButtonController)button).SendClicked(); break;
                 case CheckBox box: box.IsChecked = !box.IsChecked; break;
                 case Switch toggle: toggle.IsToggled = !toggle.IsToggled; break;
-                case ImageButton image: ((IButtonController)image).SendClicked(); break;
                 case Cell cell:
                     var list = (ListView)cell.Parent;
                     var index = ((ITemplatedItemsView<Cell>)list).TemplatedItems.GetGlobalIndexOfItem(cell.BindingContext);
                     list.NotifyRowTapped(index, cell);
                     break;
                 default:
-                    var tap = (element as View)?.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault()
-                        ?? throw new InvalidOperationException("Nothing to tap: " + nameOrText);
-                    tap.Command?.Execute(tap.CommandParameter);
-                    typeof(TapGestureRecognizer).GetMethod("SendTapped", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(tap, new object[] { element });
-                    break;
+                    throw new InvalidOperationException("Nothing to tap: " + nameOrText);
             }
         });
 
@@ -238,7 +233,7 @@ namespace Phone
             }
         });
 
-        static bool Touchable(Element e) => e is Button || e is Cell || e is Switch || e is CheckBox || e is ImageButton;
+        static bool Touchable(Element e) => e is Button || e is Cell || e is Switch || e is CheckBox;
 
         static bool Matches(string text, string wanted) => text != null && string.Equals(text.Trim(), wanted.Trim(), StringComparison.OrdinalIgnoreCase);
 
