@@ -93,8 +93,8 @@ namespace Mobile3.Tests
             Phone.Back();
 
             Assert.True(Phone.WaitFor(() => Phone.Page is MenuPage));
-            Assert.False(File.Exists(TempCopy));
-            Assert.Single(Directory.GetFiles(Utility.GetPhotoFolderPath()));
+            Assert.True(Phone.WaitFor(() => !File.Exists(TempCopy)));
+            Assert.True(Phone.WaitFor(() => Directory.GetFiles(Utility.GetPhotoFolderPath()).Length == 1));
         }
 
         [Fact]
