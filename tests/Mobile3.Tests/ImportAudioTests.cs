@@ -88,7 +88,8 @@ namespace Mobile3.Tests
             Assert.Empty(Field<AbsoluteLayout>("photoTimelineLayout").Children);
             Answer(TestFiles.Png(Path.Combine(DataFolder, "camera"), "scene.png"));
             Phone.Tap("Insert Photos");
-            Assert.True(Phone.WaitFor(() => Directory.GetFiles(Utility.GetPhotoFolderPath()).Length == 2));
+            // The photo's file exists before the page holds the photo: wait for its marker too.
+            Assert.True(Phone.WaitFor(() => Field<AbsoluteLayout>("photoTimelineLayout").Children.Count == 1 && Directory.GetFiles(Utility.GetPhotoFolderPath()).Length == 2));
 
             Phone.Back();
 
