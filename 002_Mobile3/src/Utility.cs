@@ -52,8 +52,11 @@ namespace Mobile3
                 using (var input = File.OpenRead(pcmPath))
                 using (var output = new FileStream(wavPath, FileMode.Create, FileAccess.Write))
                 {
-                    WriteWaveFileHeader(output, input.Length, input.Length + 36, sampleRate, channels, byteRate);
+                    // The header follows the copy: the recorder may still be adding to the PCM file.
+                    output.Position = 44;
                     input.CopyTo(output);
+                    output.Position = 0;
+                    WriteWaveFileHeader(output, output.Length - 44, output.Length - 8, sampleRate, channels, byteRate);
                 }
                 return true;
             }
