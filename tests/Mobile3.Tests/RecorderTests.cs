@@ -19,9 +19,11 @@ namespace Mobile3.Tests
 
         void Record(int milliseconds)
         {
+            // The take's length counts from the tap that starts it; the tap itself waits for the phone to settle.
+            var take = System.Diagnostics.Stopwatch.StartNew();
             Phone.Tap("microphoneButton");
             Assert.True(Phone.WaitFor(() => Field<ProgressBar>("audioLevelProgressBar").IsVisible && !Field<StackLayout>("saveSubmitAndOptionsContainer").IsVisible));
-            Thread.Sleep(milliseconds);
+            Thread.Sleep(Math.Max(0, milliseconds - (int)take.ElapsedMilliseconds));
             Phone.Tap("microphoneButton");
             Assert.True(Phone.WaitFor(() => Field<StackLayout>("saveSubmitAndOptionsContainer").IsVisible), Phone.Show());
         }

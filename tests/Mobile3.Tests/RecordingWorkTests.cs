@@ -156,6 +156,8 @@ namespace Mobile3.Tests
             Phone.Slide("audioSlider", 8000);
             Answer(picture);
             Phone.Tap("insertPhotosButton");
+            // The photo takes the player's position once its copy is done.
+            Assert.True(Phone.WaitFor(() => photos.GetByAudioMetadataId(audio.Id).Count == 1));
             Phone.Slide("audioSlider", 2000);
             Answer(picture);
             Phone.Tap("insertPhotosButton");
