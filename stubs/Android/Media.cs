@@ -120,6 +120,8 @@ namespace Android.Content.Res
         public Java.IO.FileDescriptor FileDescriptor { get; }
         public long StartOffset => 0;
         public long Length { get; }
+
+        public void Close() { }
     }
 
     /// <summary>The app's assets, shipped in the Assets folder beside the app.</summary>
@@ -136,7 +138,8 @@ namespace Android.Content.Res
 
 namespace Java.IO
 {
-    public class IOException : System.IO.IOException
+    /// <summary>As on Android, a Java exception and not a System.IO.IOException.</summary>
+    public class IOException : Exception
     {
         public IOException(string message) : base(message) { }
     }
@@ -272,7 +275,10 @@ namespace Android.Media
         int _startPosition;
         readonly Stopwatch _clock = new Stopwatch();
 
+        int _starts;
+
         public event EventHandler Prepared;
+        public event EventHandler Completion;
 
         public void SetDataSource(string path) => _path = path;
 
@@ -294,6 +300,12 @@ namespace Android.Media
             if (_startPosition >= _duration) _startPosition = 0;
             _clock.Restart();
             Device.Ask("sound", "playing " + Path.GetFileName(_path) + " from " + _startPosition + " ms");
+            // The end of this start's playback, unless it was paused, moved or released since.
+            var start = ++_starts;
+            Device.MainThread.PostDelayed(() =>
+            {
+                if (start == _starts && _clock.IsRunning && CurrentPosition >= _duration) Completion?.Invoke(this, EventArgs.Empty);
+            }, TimeSpan.FromMilliseconds(_duration - _startPosition));
         }
 
         public void Pause()
@@ -398,6 +410,12 @@ namespace Android.Media
         public Java.Nio.ByteBuffer GetOutputBuffer(int index) => _buffers[index];
 
         public void ReleaseOutputBuffer(int index, bool render) => _free.Enqueue(index);
+
+        public void Release()
+        {
+            _free.Clear();
+            _output.Clear();
+        }
     }
 
     public class MediaMuxer

@@ -52,6 +52,19 @@ namespace Mobile3.Tests
         }
 
         [Fact]
+        public void AFileThePlayerCannotOpenShowsThePlayersError()
+        {
+            OpenImport();
+            Directory.CreateDirectory(Downloads);
+            File.WriteAllText(Path.Combine(Downloads, "notes.mp3"), "not audio");
+            Answer(Path.Combine(Downloads, "notes.mp3"));
+
+            Phone.Tap("Import");
+
+            Assert.True(Shows("alert", "Error: There was an error trying to prepare the MediaPlayer!"), string.Join("\n", Phone.Events));
+        }
+
+        [Fact]
         public void RenameAndSaveCopyTheFileUnderAJobNameMarkedImported()
         {
             OpenImport();

@@ -40,7 +40,8 @@ namespace Mobile3.Droid.Services
                 // Prepare is synchronous, so the player can be started as soon as this returns.
                 _player.Prepare();
             }
-            catch (IOException ex)
+            // The native player throws Java exceptions, which no System.IO.IOException catch matches.
+            catch (Exception ex)
             {
                 var cachingService = DependencyService.Get<CachingService>();
                 var properties = new Dictionary<string, string>
@@ -131,7 +132,10 @@ namespace Mobile3.Droid.Services
             var afd = Application.Context.Assets.OpenFd("Beep.wav");
             // Subscribed before Prepare so that the Prepared event is not missed.
             mediaPlayer.Prepared += (s, e) => mediaPlayer.Start();
+            // The beep's player is released once it has played; its asset is closed once it is handed over.
+            mediaPlayer.Completion += (s, e) => mediaPlayer.Release();
             mediaPlayer.SetDataSource(afd.FileDescriptor, afd.StartOffset, afd.Length);
+            afd.Close();
             mediaPlayer.Prepare();
         }
 

@@ -62,22 +62,26 @@ namespace Mobile3.Droid.Services
         private void WriteAudioDataToFile()
         {
             var data = new byte[_bufferSize];
+            // Stop nulls the field on the other thread, so this take keeps its own recorder.
+            var recorder = _recorder;
             // Append mode adds to an existing file rather than truncating it.
             using (var fileStream = new FileStream(_filePath, FileMode.Append))
             {
                 // Stop on the other thread ends this loop; an exception from reading a released
                 // recorder is swallowed and the state check ends it.
-                while(_recorder.RecordingState == RecordState.Recording)
+                while(recorder?.RecordingState == RecordState.Recording)
                 {
                     try
                     {
-                        _recorder.Read(data, 0, _bufferSize);
-                        // Writes the whole buffer even if Read returned fewer bytes.
-                        fileStream.Write(data, 0, data.Length);
+                        var bytesRead = recorder.Read(data, 0, _bufferSize);
+                        // Only the bytes read are written; an error code (below zero) writes none.
+                        if (bytesRead <= 0)
+                            continue;
+                        fileStream.Write(data, 0, bytesRead);
 
                         // The level is refreshed after each chunk and read by GetCurrentAudioLevel
                         // from another thread.
-                        _currentAudioLevel = Utility.CalculateLevel(data, 0, 0, true, true, false);
+                        _currentAudioLevel = Utility.CalculateLevel(data, 0, data.Length - bytesRead, true, true, false);
                     }
                     catch (Exception)
                     {

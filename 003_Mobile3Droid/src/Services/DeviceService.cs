@@ -33,11 +33,15 @@ namespace Mobile3.Droid.Services
             var taskCompletionResult = new TaskCompletionSource<string>();
             Task.Run(() =>
             {
+                // Declared outside the try so that a failure still closes and releases what was opened.
+                Java.IO.FileInputStream fileInputStream = null;
+                MediaMuxer muxer = null;
+                MediaCodec mediaCodec = null;
                 try
                 {
                     _percentComplete = 0;
                     var sourceAudioFile = new File(filePath);
-                    var fileInputStream = new Java.IO.FileInputStream(sourceAudioFile);
+                    fileInputStream = new Java.IO.FileInputStream(sourceAudioFile);
                     // Always writes to the same temporary name, so an earlier result is
                     // overwritten.
                     var compressedFileName = System.IO.Path.Combine(Utility.GetAudioFolderPath(), "tempfile.mp4");
@@ -48,7 +52,7 @@ namespace Mobile3.Droid.Services
                         compressedFile.Delete();
                     }
 
-                    var muxer = new MediaMuxer(compressedFile.AbsolutePath, MuxerOutputType.Mpeg4);
+                    muxer = new MediaMuxer(compressedFile.AbsolutePath, MuxerOutputType.Mpeg4);
                     var mediaFormat = MediaFormat.CreateAudioFormat(COMPRESSED_AUDIO_FILE_MIME_TYPE, AppConstants.SampleRateInHz, 1);
                     mediaFormat.SetInteger("aac-profile", 2);
                     var audioChannels = 1;
@@ -60,7 +64,7 @@ namespace Mobile3.Droid.Services
                     // 48000-byte buffer.
                     mediaFormat.SetInteger("max-input-size", 16384);
 
-                    var mediaCodec = MediaCodec.CreateEncoderByType(COMPRESSED_AUDIO_FILE_MIME_TYPE);
+                    mediaCodec = MediaCodec.CreateEncoderByType(COMPRESSED_AUDIO_FILE_MIME_TYPE);
                     mediaCodec.Configure(mediaFormat, null, null, MediaCodecConfigFlags.Encode);
                     mediaCodec.Start();
 
@@ -164,6 +168,14 @@ namespace Mobile3.Droid.Services
                 {
                     Crashes.TrackError(ex);
                     taskCompletionResult.SetResult(null);
+                }
+                finally
+                {
+                    // The encoder holds a hardware codec until it is released; closing and releasing
+                    // twice after a success does nothing more.
+                    fileInputStream?.Close();
+                    muxer?.Release();
+                    mediaCodec?.Release();
                 }
             });
 
