@@ -606,6 +606,8 @@ namespace Android.OS
             if (!file.Exists()) throw new Java.IO.FileNotFoundException(file.AbsolutePath);
             return new ParcelFileDescriptor(file.AbsolutePath);
         }
+
+        public void Close() { }
     }
 }
 

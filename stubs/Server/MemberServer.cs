@@ -120,15 +120,15 @@ namespace Server
                 }));
 
             // A completed job's document, with its file name in the Content-Disposition header.
-            app.MapGet("/customer/{id:int}/job/{jobId:int}/document", (HttpRequest request, HttpResponse response, int id, int jobId) =>
+            app.MapGet("/customer/{id:int}/job/{jobId:int}/document", (HttpRequest request, int id, int jobId) =>
                 Authorized(state, request, id, account =>
                 {
                     var job = ((JArray)account["completedJobs"]).FirstOrDefault(j => (int)j["Id"] == jobId);
                     if (job == null) return Refuse(404, "no such job for this customer");
                     var path = state.SeedFile((string)job["documentFile"]);
-                    // The seed may give the document another name than its file's.
-                    response.Headers.ContentDisposition = $"attachment; filename=\"{(string)job["documentName"] ?? Path.GetFileName(path)}\"";
-                    return Results.File(path, "application/octet-stream");
+                    // The seed may give the document another name than its file's; the header
+                    // carries the name as filename and again as filename*.
+                    return Results.File(path, "application/octet-stream", (string)job["documentName"] ?? Path.GetFileName(path));
                 }));
 
             app.MapGet("/customer/{id:int}/words", (HttpRequest request, int id) =>

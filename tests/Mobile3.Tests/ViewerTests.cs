@@ -56,9 +56,9 @@ namespace Mobile3.Tests
         }
 
         [Fact]
-        public void AGroupLinkOpensTheOtherViewerWithTheUpArrowFollowingNext()
+        public void AGroupLinkOpensTheOtherViewerWithTheUpArrowFollowingNextAndShares()
         {
-            var phone = OpenLink("https://group-link.example/jobs/1001");
+            var phone = OpenLink("https://group-link.example/jobs/1001", deviceUi: (kind, detail) => kind == "permission" ? "y" : null);
             try
             {
                 Assert.IsType<BpwDocumentViewPage>(phone.OnMain(() => Application.Current.GetTopPage()));
@@ -68,6 +68,10 @@ namespace Mobile3.Tests
                 phone.Tap("imageButtonNext");
                 Assert.Equal(new[] { "imageButtonPrev=Left", "imageButtonNext=Right_Grey_Tuned/off", "imageButtonShare=Share", "imageButtonDocuments=Clip_Grey_Tuned/off" }, Toolbar(phone));
                 Assert.False(phone.Activity.ActionBar.DisplayHomeAsUp);
+
+                phone.Tap("imageButtonShare");
+                Assert.True(phone.WaitFor(() => phone.Events.Any(e => e.StartsWith("share"))), string.Join("\n", phone.Events));
+                Assert.Contains("share: */* content://com.evlalin.mobile3.FileProvider/downloads/J1002%20Witness%20Statement.pdf", phone.Events);
             }
             finally
             {
@@ -86,7 +90,7 @@ namespace Mobile3.Tests
                 Assert.True(phone.WaitFor(() => phone.Events.Any(e => e.StartsWith("share"))), string.Join("\n", phone.Events));
                 var downloaded = Path.Combine(AndroidHost.Device.ExternalStorage, "Download", "J1002 Witness Statement.pdf");
                 Assert.Equal(File.ReadAllBytes(Path.Combine(ServersFixture.RepositoryRoot(), "stubs", "Server", "seed", "documents", "J1002 Witness Statement.pdf")), File.ReadAllBytes(downloaded));
-                Assert.Contains("share: image/*,application/* content://com.evlalin.mobile3.FileProvider/downloads/J1002%20Witness%20Statement.pdf", phone.Events);
+                Assert.Contains("share: */* content://com.evlalin.mobile3.FileProvider/downloads/J1002%20Witness%20Statement.pdf", phone.Events);
                 Assert.Contains(phone.Events, e => e == "permission: android.permission.WRITE_EXTERNAL_STORAGE");
                 Assert.Empty(AndroidHost.Device.OpenDialogs);
             }

@@ -63,7 +63,7 @@ namespace Mobile3.Droid
                 (sender, certificate, chain, sslPolicyErrors) =>
                 {
                     EditConnectionPage.CertificateErrorFound = sslPolicyErrors != SslPolicyErrors.None;
-                    return true;
+                    return sslPolicyErrors == SslPolicyErrors.None;
                 };
 
             ActionBar.SetIcon(null);

@@ -111,7 +111,7 @@ namespace Mobile3.Droid.Renders
 								intent.SetAction(Intent.ActionSend);
 								// Without this flag the receiving app cannot read the content URI.
 								intent.AddFlags(ActivityFlags.GrantReadUriPermission);
-								intent.SetType("application/*|image/*");
+								intent.SetType("*/*");
 								intent.PutExtra(Intent.ExtraStream, fileURI);
 								AndroidService.Instance.Activity.StartActivity(intent);
 							}
@@ -132,8 +132,9 @@ namespace Mobile3.Droid.Renders
 						
 					});
 				}
-				catch
+				catch (Exception exce)
 				{
+					ExceptionHelper.Handle(exce);
 				}
 			};
 			buttonClip.Click += (sender, args) =>
@@ -172,14 +173,14 @@ namespace Mobile3.Droid.Renders
 					enumerator.Reset();
 					enumerator.MoveNext();
 					string content = enumerator.Current;
-					// Only the first header value is read; the name is everything after
-					// "filename=", with quotes removed.
+					// Only the first header value is read; the name is what follows
+					// "filename=" up to the next parameter, with quotes removed.
 					int filenameLocation = content.IndexOf("filename=");
 					if (filenameLocation >= 0)
 					{
 						// GetFileName drops any directory part, so a name like "a/../b.pdf" cannot
 						// write outside Downloads.
-						filename = Path.GetFileName(content.Substring(filenameLocation + 9).Replace("\"", ""));
+						filename = Path.GetFileName(content.Substring(filenameLocation + 9).Split(';')[0].Replace("\"", ""));
 					}
 				}
 				// Empty names and "." or ".." would resolve to the folder itself, so the default
@@ -197,6 +198,7 @@ namespace Mobile3.Droid.Renders
 				if (ct.IsCancellationRequested)
 				{
 					tokenSource = null;
+					downloadResponse.Content.Dispose();
 					return null;
 				}
 				try
@@ -207,6 +209,8 @@ namespace Mobile3.Droid.Renders
 				}
 				catch (Exception e)
 				{
+					// A cancelled or failed copy leaves no partial file behind.
+					System.IO.File.Delete(path);
 					if(e.GetType() != typeof(OperationCanceledException))
 						ExceptionHelper.Handle(e);
 					return null;
@@ -214,6 +218,7 @@ namespace Mobile3.Droid.Renders
 				finally 
 				{
 					tokenSource = null;
+					downloadResponse.Content.Dispose();
 				}
 			}
 			else

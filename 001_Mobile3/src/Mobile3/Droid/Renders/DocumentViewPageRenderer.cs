@@ -110,7 +110,7 @@ namespace Mobile3.Droid.Renders
                                     // The receiving app only gets read access to the content URI
                                     // through this flag.
                                     shareIntent.AddFlags(ActivityFlags.GrantReadUriPermission);
-                                    shareIntent.SetType("image/*,application/*");
+                                    shareIntent.SetType("*/*");
                                     shareIntent.PutExtra(Intent.ExtraStream, path);
                                     AndroidService.Instance.Activity.StartActivity(shareIntent);
                                 }
@@ -134,7 +134,10 @@ namespace Mobile3.Droid.Renders
                         });
 
                 }
-				catch { }
+				catch (Exception ex)
+                {
+                    Mobile3.ErrorHandling.ExceptionHelper.Handle(ex);
+                }
 			};
 			buttonClip.Click += delegate (object sender, EventArgs args) {
                 if (!isClosing)
@@ -189,8 +192,8 @@ namespace Mobile3.Droid.Renders
                     int pos = result.IndexOf("filename=");
                     if (pos >= 0)
                     {
-                        //Content-Disposition: attachment; filename=Ed_fm-3_03.2019.pdf => Ed_fm-3_03.2019.pdf
-                        fileName = result.Substring(pos + 9).Replace("\"", "");
+                        //Content-Disposition: attachment; filename=Ed_fm-3_03.2019.pdf; size=10 => Ed_fm-3_03.2019.pdf
+                        fileName = result.Substring(pos + 9).Split(';')[0].Replace("\"", "");
                     }
                     else
                     {
@@ -221,6 +224,7 @@ namespace Mobile3.Droid.Renders
                 {
                     // Clearing tokenSource makes a later dialog click do nothing.
                     tokenSource = null;
+                    resultWeb.Content.Dispose();
                     return null;
                 }
                 try
@@ -228,13 +232,14 @@ namespace Mobile3.Droid.Renders
                     using (var file = System.IO.File.Create(path))
                     {            
                         // A cancel raised during the copy throws OperationCanceledException. That
-                        // exception is not reported, but the partly written file stays on disk.
+                        // exception is not reported, and the partly written file is deleted.
                         await resultWeb.Content.CopyToAsync(file, 4096, ct);
                     }
                     return new Java.IO.File(path);
                 }
                 catch (Exception e)
                 {
+                    System.IO.File.Delete(path);
                     // Only the exact type is skipped. A TaskCanceledException, being a subclass,
                     // would still be reported.
                     if (e.GetType() != typeof(OperationCanceledException))
@@ -244,6 +249,7 @@ namespace Mobile3.Droid.Renders
                 finally
                 {
                     tokenSource = null;
+                    resultWeb.Content.Dispose();
                 }
             }
             else
@@ -307,7 +313,7 @@ namespace Mobile3.Droid.Renders
                 buttonClip.Enabled = page.IsClipButtonEnabled();
 
                 // Hide toolbar if there are no buttons active
-                if (!page.IsPrevButtonEnabled() && !page.IsNextButtonEnabled() && !page.IsShareButtonEnabled())
+                if (!page.IsPrevButtonEnabled() && !page.IsNextButtonEnabled() && !page.IsShareButtonEnabled() && !page.IsClipButtonEnabled())
 					view.Visibility = ViewStates.Gone;
 				else
 					view.Visibility = ViewStates.Visible;

@@ -30,11 +30,12 @@ namespace Mobile3.Droid.Renders
         public PreviewListAdapter(Context context, Android.Net.Uri uri)
         {
             this.context = context;
+            Android.OS.ParcelFileDescriptor parcelFileDescriptor = null;
             try
             {
-                // Any failure, such as a file that is not a valid PDF, leaves an empty list and
-                // shows the error text in a toast.
-                var parcelFileDescriptor =
+                // Any failure, such as a file that is not a valid PDF, leaves an empty list, closes
+                // the file and shows the error text in a toast.
+                parcelFileDescriptor =
                     (AndroidService.Instance.Activity).ContentResolver.OpenFileDescriptor(uri, "r");
                 this.pdfRenderer = new PdfRenderer(parcelFileDescriptor);
                 this.bitmap = null;
@@ -43,6 +44,7 @@ namespace Mobile3.Droid.Renders
             catch (System.Exception e)
             {
                 count = 0;
+                parcelFileDescriptor?.Close();
                 Toast.MakeText(context, e.Message, ToastLength.Short).Show();
             }
         }

@@ -49,6 +49,9 @@ namespace Mobile3.Droid.Renders
         protected override void OnElementChanged(ElementChangedEventArgs<Xamarin.Forms.View> e)
         {
             base.OnElementChanged(e);
+            // A removed view has nothing to preview.
+            if (e.NewElement == null)
+                return;
             // Screen size is stored in Common for the page scaling in PreviewListAdapter and kept
             // current by OnOrientationChanged.
             version = (int)Build.VERSION.SdkInt;
@@ -133,7 +136,7 @@ namespace Mobile3.Droid.Renders
 
         protected string GetFilenameByProjectionOrNull(Android.Net.Uri uri)
         {
-			// Each column is queried in turn and the first cursor returned ends the search.
+			// Each column is queried in turn and the first cursor with a row ends the search.
 			string[] projection = new[] { IOpenableColumns.DisplayName, MediaStore.IMediaColumns.Data, Android.Provider.OpenableColumns.DisplayName };
 
             foreach (var entry in projection)
@@ -144,12 +147,11 @@ namespace Mobile3.Droid.Renders
 
                 if (cursorWithDisplayName != null)
                 {
-                    // The index is always looked up for DisplayName, whichever column was queried.
-                    var columnIndex = cursorWithDisplayName.GetColumnIndex(IOpenableColumns.DisplayName);
+                    var columnIndex = cursorWithDisplayName.GetColumnIndex(entry);
                     try
                     {
-                        cursorWithDisplayName.MoveToFirst();
-                        return cursorWithDisplayName.GetString(columnIndex);
+                        if (columnIndex >= 0 && cursorWithDisplayName.MoveToFirst())
+                            return cursorWithDisplayName.GetString(columnIndex);
                     }
                     finally
                     {
@@ -183,7 +185,7 @@ namespace Mobile3.Droid.Renders
 
                         if (mimeType.Equals("application/pdf"))
                         {
-                            ShowPDF(uri);
+                            ShowPDF(Android.Net.Uri.FromFile(new File(fileOutputPath)));
                         }
                         else if (mimeType.StartsWith("image", StringComparison.OrdinalIgnoreCase))
                         {
@@ -206,6 +208,9 @@ namespace Mobile3.Droid.Renders
                 try
                 {
                     File file = new File(folderPath);
+                    // A folder is only deleted once it is empty.
+                    foreach (var copy in Directory.GetFiles(folderPath))
+                        System.IO.File.Delete(copy);
                     file.Delete();
                 }
                 catch
@@ -219,34 +224,41 @@ namespace Mobile3.Droid.Renders
         {
             const int BUFFER_SIZE = 1024;
             interrupt = false;
-            // Short delay before the copy starts; a "PreviewLeft" message sent before the
-            // subscription below is missed.
-            await Task.Delay(500);
             // The subscription removes itself after the first message; interrupt stops the copy
-            // loop at the next chunk.
+            // loop at the next chunk. It comes before the delay so a quick leave is not missed.
             MessagingCenter.Subscribe<SelectDocumentPreviewPage>(this, "PreviewLeft", (sender) =>
             {
                 interrupt = true;
                 MessagingCenter.Unsubscribe<SelectDocumentPreviewPage>(this, "PreviewLeft");
             });
+            // Short delay before the copy starts.
+            await Task.Delay(500);
             var mimeType = (App.Service as AndroidService).Activity.ContentResolver.GetType(uri);
             System.IO.Stream @is = (App.Service as AndroidService).Activity.ContentResolver.OpenInputStream(uri);
             Java.IO.BufferedInputStream input = new Java.IO.BufferedInputStream(@is, 8192);
-            Java.IO.FileOutputStream output = new Java.IO.FileOutputStream(fileOutputPath);
-
-            byte[] data = new byte[BUFFER_SIZE];
-            long total = 0;
-            int count;
-            while ((count = input.Read(data)) != -1)
+            Java.IO.FileOutputStream output = null;
+            // Both streams are closed however the copy ends.
+            try
             {
-                if (interrupt)
-                    break;
-                total += count;
-                await output.WriteAsync(data, 0, count);
+                output = new Java.IO.FileOutputStream(fileOutputPath);
+
+                byte[] data = new byte[BUFFER_SIZE];
+                long total = 0;
+                int count;
+                while ((count = input.Read(data)) != -1)
+                {
+                    if (interrupt)
+                        break;
+                    total += count;
+                    await output.WriteAsync(data, 0, count);
+                }
+                output.Flush();
             }
-            output.Flush();
-            output.Close();
-            input.Close();
+            finally
+            {
+                output?.Close();
+                input.Close();
+            }
         }
 
         public void ShowPDF(Android.Net.Uri uri)
