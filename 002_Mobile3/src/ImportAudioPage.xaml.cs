@@ -82,6 +82,14 @@ namespace Mobile3
         {
             base.OnDisappearing();
 
+            // The submit page is pushed over this one, which comes back to the same audio: it is
+            // only paused, and the temp copy stays for playing it.
+            if (_isSubmittingJob)
+            {
+                PauseMediaPlayer();
+                return;
+            }
+
             // The temp copy is never needed after leaving the page, because saving copies it to a
             // new job filename.
             if (!String.IsNullOrEmpty(_tempAudioFilePath))
@@ -130,7 +138,14 @@ namespace Mobile3
                     System.IO.File.Delete(_tempAudioFilePath);
                 }
                 // Markers and photo positions belong to the previous audio's timeline, so they are
-                // dropped with it.
+                // dropped with it, and so are the files of photos that were never saved.
+                if (_audioMetadata == null || _audioMetadata.Id == 0)
+                {
+                    foreach (PhotoMetadata photo in _photoMetadatas)
+                    {
+                        System.IO.File.Delete(photo.Filepath);
+                    }
+                }
                 _photoMetadatas.Clear();
                 photoTimelineLayout.Children.Clear();
                 // Clearing this first means a failed or cancelled pick leaves no stale metadata
@@ -293,6 +308,13 @@ namespace Mobile3
             string audioFilePath = "";
             try
             {
+                // Audio that is already saved keeps its copy and rows; only its name is stored again.
+                if (_audioMetadata != null && _audioMetadata.Id != 0)
+                {
+                    _audioMetadataRepository.Update(_audioMetadata);
+                    return true;
+                }
+
                 // Copy file to audio folder
                 string jobFileName = Utility.GetRandomJobFilename();
                 // Saving copies rather than moves the temp file, so the temp path stays valid for
@@ -347,6 +369,12 @@ namespace Mobile3
 
         private async void OnRenameFileButtonClicked(object sender, EventArgs e)
         {
+            // A cancelled re-import leaves no audio to rename.
+            if (_audioMetadata == null)
+            {
+                return;
+            }
+
             // Input is capped at 256 characters. Only the display name changes; the file on disk
             // keeps its random job name.
             string result = await DisplayPromptAsync("Filename", "Enter your filename", "Ok", "Cancel", null, 256, null, "");
@@ -502,6 +530,13 @@ namespace Mobile3
                 }
 
                 _photoMetadatas.Add(photo);
+
+                // Once the audio is saved, a new photo is stored with it at once.
+                if (_audioMetadata != null && _audioMetadata.Id != 0)
+                {
+                    photo.AudioMetadataId = _audioMetadata.Id;
+                    _photoMetadataRepository.Create(photo);
+                }
 
                 // Create timeline marker
                 BoxView tickBox = new BoxView();

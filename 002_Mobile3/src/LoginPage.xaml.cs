@@ -191,7 +191,7 @@ namespace Mobile3
 
                 try
                 {
-                    SQLite.SQLiteConnection connection = new SQLite.SQLiteConnection(dbPath, true);
+                    using SQLite.SQLiteConnection connection = new SQLite.SQLiteConnection(dbPath, true);
 
                     APICache apiCache = connection.Find<APICache>("RememberMeDbKey");
                     if (apiCache == null || apiCache.Json == "0")
@@ -277,7 +277,7 @@ namespace Mobile3
                     return;
                 }
 
-                SQLite.SQLiteConnection connection = new SQLite.SQLiteConnection(oldDbPath, true);
+                using SQLite.SQLiteConnection connection = new SQLite.SQLiteConnection(oldDbPath, true);
 
                 List<AudioFile> audioFiles = connection.Table<AudioFile>().ToList();  
                 List<AudioPhoto> photos = connection.Table<AudioPhoto>().ToList();
@@ -319,7 +319,7 @@ namespace Mobile3
                                 AudioMetadataId = newMetadata.Id,
                                 Filename = photo.PhotoFilename,
                                 CreatedDateTime = photo.TimeStamp ?? DateTime.Now,
-                                PositionInAudioInMs = ((int)photo.AudioPosition) * 1000
+                                PositionInAudioInMs = (int)(photo.AudioPosition * 1000)
                             };
                             if(Device.RuntimePlatform == "iOS"){
                                 photoMetadata.Filepath = Path.Combine(AppConstants.AppSandboxFolder, "images", photo.PhotoFilename);
@@ -329,8 +329,8 @@ namespace Mobile3
                             }
                             _photoMetadataRepository.Create(photoMetadata);
                         }
-                    }catch(Exception){
-                        
+                    }catch(Exception e){
+                        Crashes.TrackError(e, new Dictionary<string, string> { { "Email", email }, { "AudioFilename", file.AudioFilename } });
                     }
                 }
 

@@ -200,9 +200,8 @@ namespace Mobile3
         }
 
         /// <summary>
-        /// Returns false only when nothing was saved: the audio length was zero or no row was
-        /// created. If an exception is caught and shown, it still returns true, and callers then
-        /// read _audioMetadata.
+        /// Returns false when nothing was saved: the audio length was zero, no row was created, or
+        /// an exception was caught and shown.
         /// </summary>
         private async System.Threading.Tasks.Task<bool> SaveAudio(bool promptForFilename = true)
         {
@@ -287,6 +286,7 @@ namespace Mobile3
                 });
 
                 await DisplayAlert("Error", ex.Message, "Ok");
+                return false;
             }
 
             return true;
@@ -651,8 +651,14 @@ namespace Mobile3
                 templatesLayout.IsVisible = false;
                 templateLayout.IsVisible = true;
             }
-            catch(Exception)
+            catch(Exception ex)
             {
+                Crashes.TrackError(ex, new Dictionary<string, string>
+                {
+                    { "Email", _cachingService.Email }
+                });
+
+                await DisplayAlert("Error", ex.Message, "Ok");
             }
         }
     }

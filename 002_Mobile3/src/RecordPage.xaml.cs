@@ -382,6 +382,9 @@ namespace Mobile3
                                 bool volumeBelowThresholdInLastXSeconds = (DateTime.Now - _lastTimeVolumeAboveThreshold).TotalSeconds > 2;
                                 if (volumeBelowThresholdInLastXSeconds)
                                 {
+                                    // Cleared before the beep is awaited, so a tick that comes
+                                    // meanwhile neither beeps nor stops the recorder again.
+                                    _isRecording = false;
                                     if(Device.RuntimePlatform == AppConstants.UWP)
                                     {
                                         await _mediaPlayerService.PlayBeepAsync();
@@ -440,6 +443,8 @@ namespace Mobile3
 
         async Task StopRecorder()
         {
+            // Outside the try, so that a failed merge still closes both files.
+            FileStream fs = null, recordFs = null;
             try
             {
                 // The flag is cleared first so the recording timer stops on its next tick, even if
@@ -455,8 +460,8 @@ namespace Mobile3
 
                 if (File.Exists(_audioFilePath))
                 {                    
-                    var fs = new FileStream(_audioFilePath, FileMode.Open, FileAccess.ReadWrite);
-                    var recordFs = new FileStream(_pcmFilePath, FileMode.Open, FileAccess.Read);
+                    fs = new FileStream(_audioFilePath, FileMode.Open, FileAccess.ReadWrite);
+                    recordFs = new FileStream(_pcmFilePath, FileMode.Open, FileAccess.Read);
 
                     double percent = audioSlider.Value / audioSlider.Maximum;
                     // Maps the slider fraction onto the PCM payload, skipping the 44-byte WAV
@@ -542,6 +547,8 @@ namespace Mobile3
             }
             catch (Exception e)
             {
+                fs?.Dispose();
+                recordFs?.Dispose();
                 Microsoft.AppCenter.Crashes.Crashes.TrackError(e, new Dictionary<string, string> { { AppConstants.Email, _cachingService.Email } });
                 await DisplayAlert(AppConstants.Error, e.Message, AppConstants.Ok);
             }

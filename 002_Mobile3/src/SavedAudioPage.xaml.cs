@@ -35,11 +35,13 @@ namespace Mobile3
 
         /// <summary>
         /// The list is reloaded each time the page appears, so changes made on other pages show up
-        /// here.
+        /// here. Its rows come back unchecked, so the selection starts empty too.
         /// </summary>
         protected override void OnAppearing()
         {
             base.OnAppearing();
+            _deletedAudiosIdList.Clear();
+            bulkDeleteButton.IsVisible = false;
             activityIndicator.IsVisible = true;
             activityIndicator.IsRunning = true;
             var savedAudioViewModels = GetSaveAudioViewModels();

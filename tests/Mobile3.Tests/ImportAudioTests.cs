@@ -49,6 +49,15 @@ namespace Mobile3.Tests
             Assert.Equal("00:00:03", Text("elapsedTimeLabel"));
             Phone.Tap("rewindButton");
             Assert.Equal(0, Element<Slider>("audioSlider").Value);
+
+            // A cancelled import leaves nothing to rename.
+            Answer("");
+            Phone.Tap("Import");
+            Assert.True(Phone.WaitFor(() => !File.Exists(TempCopy)));
+            Answer("Renamed");
+            Phone.Tap("Rename");
+            Phone.Settle(300);
+            Assert.DoesNotContain(Phone.Events, e => e.StartsWith("prompt"));
         }
 
         [Fact]
@@ -85,6 +94,18 @@ namespace Mobile3.Tests
             Assert.Equal(2000, saved.DurationInMs);
             Assert.Matches(@"^\d{8}-\d{6}-[0-9a-f]{6}\.wav$", Path.GetFileName(saved.Filepath));
             Assert.Equal(File.ReadAllBytes(TempCopy), File.ReadAllBytes(saved.Filepath));
+
+            // A photo inserted after the save is stored with the audio; a second save stores the new
+            // name on the same row and copy.
+            Answer(TestFiles.Png(Path.Combine(DataFolder, "camera"), "scene.png"));
+            Phone.Tap("Insert Photos");
+            Assert.True(Phone.WaitFor(() => DependencyService.Get<PhotoMetadataRepository>().GetByAudioMetadataId(saved.Id).Count == 1), Phone.Show());
+            Answer("Corner of 5th");
+            Phone.Tap("Rename");
+            Phone.Tap("Save");
+            Assert.True(Phone.WaitFor(() => Audios.GetAll().Single().Filename == "Corner of 5th"));
+            Assert.Equal(saved.Id, Audios.GetAll().Single().Id);
+            Assert.Equal(2, Directory.GetFiles(Utility.GetAudioFolderPath()).Length);
         }
 
         [Fact]
@@ -102,13 +123,13 @@ namespace Mobile3.Tests
             Answer(TestFiles.Png(Path.Combine(DataFolder, "camera"), "scene.png"));
             Phone.Tap("Insert Photos");
             // The photo's file exists before the page holds the photo: wait for its marker too.
-            Assert.True(Phone.WaitFor(() => Field<AbsoluteLayout>("photoTimelineLayout").Children.Count == 1 && Directory.GetFiles(Utility.GetPhotoFolderPath()).Length == 2));
+            Assert.True(Phone.WaitFor(() => Field<AbsoluteLayout>("photoTimelineLayout").Children.Count == 1 && Directory.GetFiles(Utility.GetPhotoFolderPath()).Length == 1));
 
             Phone.Back();
 
             Assert.True(Phone.WaitFor(() => Phone.Page is MenuPage));
             Assert.True(Phone.WaitFor(() => !File.Exists(TempCopy)));
-            Assert.True(Phone.WaitFor(() => Directory.GetFiles(Utility.GetPhotoFolderPath()).Length == 1));
+            Assert.True(Phone.WaitFor(() => Directory.GetFiles(Utility.GetPhotoFolderPath()).Length == 0));
         }
 
         [Fact]

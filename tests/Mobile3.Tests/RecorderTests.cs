@@ -177,6 +177,23 @@ namespace Mobile3.Tests
         }
 
         [Fact]
+        public void ATakeThatCannotBeSavedIsNotSubmitted()
+        {
+            LogIn();
+            Microphone("take.wav", 10, 1000);
+            Answer("y");
+            Record(800);
+            File.Delete(RecordedFile());
+            Answer("Street interview");
+
+            Phone.Tap("Submit");
+
+            Assert.True(Shows("alert", "Error: Could not find file"));
+            Phone.Settle(300);
+            Assert.IsType<RecordPage>(Phone.Page);
+        }
+
+        [Fact]
         public void LowSpaceWarnsAndDoesNotRecord()
         {
             // The device's storage is a small file system of its own, nearly full.

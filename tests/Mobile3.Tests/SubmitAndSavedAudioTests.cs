@@ -178,6 +178,14 @@ namespace Mobile3.Tests
             Assert.True(Phone.WaitFor(() => !Phone.Show().Contains("Third draft")));
             Assert.Equal(new[] { second.Id }, Audios.GetAll().Select(a => a.Id));
             Assert.False(File.Exists(first.Filepath) || File.Exists(third.Filepath));
+
+            // The rows come back unchecked from another page, and so does the selection.
+            Phone.TapInRow("Second draft", 0);
+            Phone.TapInRow("Second draft", 2);
+            Assert.True(Phone.WaitFor(() => Phone.Page is JobSubmitPage));
+            Phone.Back();
+            Assert.True(Phone.WaitFor(() => Phone.Page is SavedAudioPage));
+            Assert.False(Field<Button>("bulkDeleteButton").IsVisible);
         }
 
         [Fact]

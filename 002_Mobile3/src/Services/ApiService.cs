@@ -110,9 +110,8 @@ namespace Mobile3.Services
                 IProgress<StorageProgress> progressHandler = new Progress<StorageProgress>((StorageProgress progress) =>
                 {
                     // Progress is a whole percentage, e.g. 512000 of 1024000 bytes gives 50; a
-                    // zero-length file divides by zero and yields a value that is not a valid
-                    // percentage.
-                    _uploadToAzureProgress = (int)((progress.BytesTransferred / (double)fileInfo.Length) * 100);
+                    // zero-length file is whole at once.
+                    _uploadToAzureProgress = fileInfo.Length == 0 ? 100 : (int)((progress.BytesTransferred / (double)fileInfo.Length) * 100);
                 });
                 using (var fileStream = File.OpenRead(filePath))
                 {
