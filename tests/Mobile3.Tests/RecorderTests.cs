@@ -147,7 +147,8 @@ namespace Mobile3.Tests
             Phone.Tap("Save");
             Phone.Back();
             Assert.True(Phone.WaitFor(() => Phone.Page is RecordPage));
-            Microphone("short.wav", 0.5, 12000);
+            // A second of sound, so a writer that starts late still reads some of it at its pace.
+            Microphone("short.wav", 1, 12000);
             Answer("y");
 
             Phone.Tap("microphoneButton");
