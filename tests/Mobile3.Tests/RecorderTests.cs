@@ -22,7 +22,9 @@ namespace Mobile3.Tests
             // The take's length counts from the tap that starts it; the tap itself waits for the phone to settle.
             var take = System.Diagnostics.Stopwatch.StartNew();
             Phone.Tap("microphoneButton");
-            Assert.True(Phone.WaitFor(() => Field<ProgressBar>("audioLevelProgressBar").IsVisible && !Field<StackLayout>("saveSubmitAndOptionsContainer").IsVisible));
+            // The take has begun once the recorder's writer has opened the take's PCM file; under load that can come after the tap settles.
+            Assert.True(Phone.WaitFor(() => Field<ProgressBar>("audioLevelProgressBar").IsVisible && !Field<StackLayout>("saveSubmitAndOptionsContainer").IsVisible
+                && File.Exists(Path.Combine(Utility.GetAudioFolderPath(), "temp.pcm"))));
             Thread.Sleep(Math.Max(0, milliseconds - (int)take.ElapsedMilliseconds));
             Phone.Tap("microphoneButton");
             Assert.True(Phone.WaitFor(() => Field<StackLayout>("saveSubmitAndOptionsContainer").IsVisible), Phone.Show());
