@@ -20,10 +20,6 @@ namespace Mobile3
 
             if (photoMetadatas != null)
             {
-                // Index is the photo's rank after sorting by position, not its place in the list
-                // passed in, so the caller must map it back through the same ordering.
-                int index = 0;
-
                 // Sort photos by their position in the audio.
                 var photoTimelines =  from photo in photoMetadatas
                          orderby photo.PositionInAudioInMs
@@ -50,8 +46,6 @@ namespace Mobile3
                          // sorted by position.
                          Index = photoMetadatas.IndexOf(item),
                     });
-
-                    index ++;
                 }
             }
 

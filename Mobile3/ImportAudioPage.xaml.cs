@@ -303,7 +303,7 @@ namespace Mobile3
             await SaveAudio();
         }
 
-        private async Task<bool > SaveAudio()
+        private async Task<bool> SaveAudio()
         {
             string audioFilePath = "";
             try
@@ -430,8 +430,8 @@ namespace Mobile3
 
         private async void OnEmailAudioButtonClicked(object sender, EventArgs e)
         {
-            bool awaitResult = await DisplayAlert("Email Audio", "Are you sure you want to email this audio?", "Yes", "No");
-            if (awaitResult == false)
+            bool answer = await DisplayAlert("Email Audio", "Are you sure you want to email this audio?", "Yes", "No");
+            if (answer == false)
             {
                 return;
             }
@@ -544,15 +544,15 @@ namespace Mobile3
                 // X is the photo's fraction of the duration, for example 30,000 ms of 120,000 ms
                 // gives 0.25; width 1 and height 10 are absolute units. A zero duration would make
                 // X NaN or infinite.
-                AbsoluteLayout.SetLayoutBounds(tickBox, new Rectangle(((double)photo.PositionInAudioInMs / (double)_mediaPlayerService.DurationInMs()), 0, 1, 10));
+                AbsoluteLayout.SetLayoutBounds(tickBox, new Rectangle((double)photo.PositionInAudioInMs / _mediaPlayerService.DurationInMs(), 0, 1, 10));
                 AbsoluteLayout.SetLayoutFlags(tickBox, AbsoluteLayoutFlags.XProportional | AbsoluteLayoutFlags.YProportional);
                 photoTimelineLayout.Children.Add(tickBox);
             }
-            catch (FeatureNotSupportedException fnsEx)
+            catch (FeatureNotSupportedException)
             {
                 await DisplayAlert("Error", "Camera feature is not supported", "Ok");
             }
-            catch (PermissionException pEx)
+            catch (PermissionException)
             {
                 await DisplayAlert("Error", "Camera permission was not granted", "Ok");
             }
@@ -602,25 +602,25 @@ namespace Mobile3
                 }
                 string jobFileName = Utility.GetRandomJobFilename();
                 jobFileName += System.IO.Path.GetExtension(photoFile.FileName);
-                string filePath2 = System.IO.Path.Combine(Utility.GetPhotoFolderPath(), jobFileName);
+                string photoFilePath = System.IO.Path.Combine(Utility.GetPhotoFolderPath(), jobFileName);
                 using (var stream = await photoFile.OpenReadAsync())
-                using (var newStream = System.IO.File.OpenWrite(filePath2))
+                using (var newStream = System.IO.File.OpenWrite(photoFilePath))
                     await stream.CopyToAsync(newStream);
 
                 PhotoMetadata photoMetadata = new PhotoMetadata();
                 photoMetadata.Filename = photoFile.FileName;
-                photoMetadata.Filepath = filePath2;
+                photoMetadata.Filepath = photoFilePath;
                 photoMetadata.CreatedDateTime = DateTime.Now;
                 photoMetadata.PositionInAudioInMs = _mediaPlayerService.CurrentPositionInMs();
 
                 return photoMetadata;
 
             }
-            catch (FeatureNotSupportedException fnsEx)
+            catch (FeatureNotSupportedException)
             {
                 await DisplayAlert("Error", "Camera feature is not supported", "Ok");
             }
-            catch (PermissionException pEx)
+            catch (PermissionException)
             {
                 await DisplayAlert("Error", "Camera permission was not granted", "Ok");
             }

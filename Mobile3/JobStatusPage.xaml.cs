@@ -2,10 +2,10 @@ using System.Collections.Generic;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 namespace Mobile3 {
-    [global::Xamarin.Forms.Xaml.XamlCompilationAttribute(global::Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
-    public partial class JobStatusPage : global::Xamarin.Forms.ContentPage {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class JobStatusPage : ContentPage {
         public JobStatusPage() {
-            this.InitializeComponent();
+            InitializeComponent();
             // Icon holds a FontAwesomeSolid glyph code, so it only renders with the font set in
             // the template.
             List<JobStatusViewModel> jobStatus = new List<JobStatusViewModel> {

@@ -48,8 +48,7 @@ namespace Mobile3
 
             _audioMetadataId = audioMetadataId;
 
-            IDeviceService deviceService = DependencyService.Get<IDeviceService>();
-            _appVersion = deviceService.GetVersion();
+            _appVersion = _deviceService.GetVersion();
         }
 
         protected override async void OnAppearing()
@@ -418,7 +417,7 @@ namespace Mobile3
             ServiceResponse serviceResponse = await _apiService.CreateJob(jobViewModel);
             // A Result of 0 marks failure. The activity indicator is hidden here but left running,
             // unlike the other failure paths.
-            if (serviceResponse.Result == 0)
+            if (serviceResponse.Result == (int)ApiResultEnum.Error)
             {
                 submitButton.IsEnabled = true;
 

@@ -237,21 +237,21 @@ namespace Mobile3
             var dbPath = "";
                     
             if(Device.RuntimePlatform == "Android"){
-                dbPath = Path.Combine("/storage/emulated/0/Android/data/com.evlalin.mobile2/files/database/EvlaLin.db3");
+                dbPath = "/storage/emulated/0/Android/data/com.evlalin.mobile2/files/database/EvlaLin.db3";
                 
                 if (File.Exists(dbPath))
                 {
                     return dbPath;
                 }
                 
-                dbPath = Path.Combine("/storage/emulated/0/Android/data/com.evlalin.mobile2/database/EvlaLin.db3");
+                dbPath = "/storage/emulated/0/Android/data/com.evlalin.mobile2/database/EvlaLin.db3";
                 
                 if (File.Exists(dbPath))       
                 {
                     return dbPath;
                 }
                
-                dbPath = Path.Combine("/data/user/0/com.evlalin.mobile2/database/EvlaLin.db3");
+                dbPath = "/data/user/0/com.evlalin.mobile2/database/EvlaLin.db3";
             }
             else if(Device.RuntimePlatform == "iOS"){
                 dbPath = Path.Combine(AppConstants.AppSandboxFolder, "..", "Library", "Databases", "EvlaLin.db3");

@@ -11,6 +11,7 @@ using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using System.Net.Http;
+using System.Threading.Tasks;
 using Microsoft.AppCenter.Crashes;
 
 namespace Mobile3
@@ -79,7 +80,7 @@ namespace Mobile3
 
                 // The PCM file is the input that CreateWaveFile wraps back into _audioFilePath. It
                 // has to be written before that call.
-                System.IO.File.WriteAllBytes(_pcmFilePath, bytes);
+                File.WriteAllBytes(_pcmFilePath, bytes);
 
                 // Convert the PCM to WAV
                 if (Utility.CreateWaveFile(_audioFilePath, 1) == false)
@@ -93,7 +94,7 @@ namespace Mobile3
                 await PrepareToPlayBackAudio();
 
                 // Delete PCM file
-                System.IO.File.Delete(_pcmFilePath);
+                File.Delete(_pcmFilePath);
 
                 // Metadata is refreshed last, after the file on disk has its new length.
                 UpdateAudioMetadata();
@@ -167,7 +168,7 @@ namespace Mobile3
                 _photoMetadatas.Clear();
                 photoTimelineLayout.Children.Clear();
                 editPhotoTimelineButton.IsVisible = false;
-                recordLabel.Text = ' ' + FontAwesomeIcons.MicrophoneAlt.ToString() + " Record";
+                recordLabel.Text = ' ' + FontAwesomeIcons.MicrophoneAlt + " Record";
                 saveButton.Text = "Save";
                 ((FontImageSource)saveButton.ImageSource).Glyph = FontAwesomeIcons.Save;
             }
@@ -203,7 +204,7 @@ namespace Mobile3
         /// Returns false when nothing was saved: the audio length was zero, no row was created, or
         /// an exception was caught and shown.
         /// </summary>
-        private async System.Threading.Tasks.Task<bool> SaveAudio(bool promptForFilename = true)
+        private async Task<bool> SaveAudio(bool promptForFilename = true)
         {
             string defaultCustomFilename = Utility.GetRandomJobFilename();
 
@@ -276,7 +277,7 @@ namespace Mobile3
                     ((FontImageSource)saveButton.ImageSource).Glyph = FontAwesomeIcons.Edit;
                 }
 
-                recordLabel.Text = ' ' + FontAwesomeIcons.MicrophoneAlt.ToString() + " Record" + '(' + customFilename + ')';
+                recordLabel.Text = ' ' + FontAwesomeIcons.MicrophoneAlt + " Record" + '(' + customFilename + ')';
             }
             catch (Exception ex)
             {
@@ -350,7 +351,7 @@ namespace Mobile3
             // current audio folder plus the stored file name.
             if(Device.RuntimePlatform == "iOS")
             {
-                filepath = Path.Combine(Utility.GetAudioFolderPath(), System.IO.Path.GetFileName(_audioMetadata.Filepath));
+                filepath = Path.Combine(Utility.GetAudioFolderPath(), Path.GetFileName(_audioMetadata.Filepath));
             }
 
             var result = await _apiService.UploadFileToAzure(AppConstants.CustomerAudioContainerName, filepath, true);
@@ -412,7 +413,7 @@ namespace Mobile3
                 // duration. For example, 15,000 ms in a 60,000 ms recording gives 0.25. Because
                 // only X and Y are proportional, the width of 1 and the height of 10 are in device
                 // units.
-                AbsoluteLayout.SetLayoutBounds(boxView, new Rectangle((double)photoMetadata.PositionInAudioInMs / (double)_mediaPlayerService.DurationInMs(), 0, 1, 10));
+                AbsoluteLayout.SetLayoutBounds(boxView, new Rectangle((double)photoMetadata.PositionInAudioInMs / _mediaPlayerService.DurationInMs(), 0, 1, 10));
                 AbsoluteLayout.SetLayoutFlags(boxView, AbsoluteLayoutFlags.XProportional | AbsoluteLayoutFlags.YProportional);
 
                 photoTimelineLayout.Children.Add(boxView);
@@ -443,11 +444,11 @@ namespace Mobile3
         /// current playback position. UWP uses the custom file picker, and other platforms use
         /// MediaPicker.
         /// </summary>
-        private async System.Threading.Tasks.Task<PhotoMetadata> OpenAndCopyFile()
+        private async Task<PhotoMetadata> OpenAndCopyFile()
         {
             try
             {
-                if (Device.RuntimePlatform == Xamarin.Forms.Device.UWP)
+                if (Device.RuntimePlatform == Device.UWP)
                 {
                     var file = await _filePickerService.GetImageFile();
 
@@ -489,7 +490,7 @@ namespace Mobile3
 
                     if (extension.Equals(".heic", StringComparison.OrdinalIgnoreCase))
                     {
-                        if (Device.RuntimePlatform == Xamarin.Forms.Device.iOS)
+                        if (Device.RuntimePlatform == Device.iOS)
                         {
                             // A converted HEIC image is written as a .jpg, so the saved extension
                             // differs from the source file's extension.
@@ -562,7 +563,7 @@ namespace Mobile3
             await ReloadAudioDevices();
         }
 
-        private async System.Threading.Tasks.Task ReloadAudioDevices()
+        private async Task ReloadAudioDevices()
         {
             var audioDevices = await _deviceService.GetAllRecordingDevices();
             audioDevicePicker.ItemsSource = audioDevices;

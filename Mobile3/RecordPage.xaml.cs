@@ -1,3 +1,4 @@
+using Microsoft.AppCenter.Crashes;
 using Mobile3.Interfaces;
 using Mobile3.Models;
 using Mobile3.Repositories;
@@ -175,7 +176,7 @@ namespace Mobile3
             }
             catch (Exception e)
             {
-                Microsoft.AppCenter.Crashes.Crashes.TrackError(e, new Dictionary<string, string> { { AppConstants.Email, _cachingService.Email } });
+                Crashes.TrackError(e, new Dictionary<string, string> { { AppConstants.Email, _cachingService.Email } });
                 await DisplayAlert(AppConstants.Error, e.Message, AppConstants.Ok);
             }
         }
@@ -189,7 +190,7 @@ namespace Mobile3
             }
             catch(Exception e)
             {
-                Microsoft.AppCenter.Crashes.Crashes.TrackError(e, new Dictionary<string, string> { { AppConstants.Email, _cachingService.Email } });
+                Crashes.TrackError(e, new Dictionary<string, string> { { AppConstants.Email, _cachingService.Email } });
             }
         }
 
@@ -225,7 +226,7 @@ namespace Mobile3
             }
             catch (Exception e)
             {
-                Microsoft.AppCenter.Crashes.Crashes.TrackError(e, new Dictionary<string, string> { { AppConstants.Email, _cachingService.Email } });
+                Crashes.TrackError(e, new Dictionary<string, string> { { AppConstants.Email, _cachingService.Email } });
             }
         }
 
@@ -515,12 +516,12 @@ namespace Mobile3
                     // The file is reopened because every branch above closes fs. The header is
                     // rewritten so the WAV sizes match the new length.
                     fs = new FileStream(_audioFilePath, FileMode.Open, FileAccess.ReadWrite);
-                    var sampleRateInBits = AppConstants.SampleRateInHz;
+                    var sampleRate = AppConstants.SampleRateInHz;
                     var channels = 1;
                     // byteRate is sample rate times 2 bytes per 16-bit sample times channels. For
                     // example, 44,100 Hz mono gives 88,200 bytes per second.
-                    var byteRate = 16 * sampleRateInBits * channels / 8;
-                    Utility.WriteWaveFileHeader(fs, fs.Length - 44, fs.Length - 8, sampleRateInBits, channels, byteRate);
+                    var byteRate = 16 * sampleRate * channels / 8;
+                    Utility.WriteWaveFileHeader(fs, fs.Length - 44, fs.Length - 8, sampleRate, channels, byteRate);
                     fs.Close();
                     recordFs.Close();
                 }
@@ -549,7 +550,7 @@ namespace Mobile3
             {
                 fs?.Dispose();
                 recordFs?.Dispose();
-                Microsoft.AppCenter.Crashes.Crashes.TrackError(e, new Dictionary<string, string> { { AppConstants.Email, _cachingService.Email } });
+                Crashes.TrackError(e, new Dictionary<string, string> { { AppConstants.Email, _cachingService.Email } });
                 await DisplayAlert(AppConstants.Error, e.Message, AppConstants.Ok);
             }
         }

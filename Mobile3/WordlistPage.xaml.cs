@@ -43,7 +43,7 @@ namespace Mobile3
             ServiceResponse response = await _apiService.CreatePersonalWord(wordInput);
 
             // A Result of 0 marks failure; the message is shown and the list is left as it was.
-            if (response.Result == 0)
+            if (response.Result == (int)ApiResultEnum.Error)
             {
                 await DisplayAlert("Error", response.Message, "Ok");
                 return;
@@ -68,7 +68,7 @@ namespace Mobile3
 
             ServiceResponse response = await _apiService.DeletePersonalWord(id);
 
-            if (response.Result == 0)
+            if (response.Result == (int)ApiResultEnum.Error)
             {
                 await DisplayAlert("Error", response.Message, "Ok");
                 return;

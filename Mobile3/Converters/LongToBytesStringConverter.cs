@@ -13,12 +13,12 @@ namespace Mobile3.Converters
             if (val < 1048576) // 1024 *1024
             {
                 // Example: 1048575 bytes shows "1023KB"; anything under 1024 shows "0KB".
-                return String.Format("{0}KB", (long)(val / 1024));
+                return String.Format("{0}KB", val / 1024);
             }
             else
             {
                 // Example: 5,500,000 bytes shows "5MB".
-                return String.Format("{0}MB", (long)(val / 1048576)); // 1024 *1024
+                return String.Format("{0}MB", val / 1048576); // 1024 *1024
             }
         }
 

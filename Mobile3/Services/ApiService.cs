@@ -173,7 +173,7 @@ namespace Mobile3.Services
             };
 
             ServiceResponse response = await HttpHelper.Post(_httpClient, (_authApiServiceUrl + $"/identity/member/token"), payload);
-            if (response.Result == 0 || string.IsNullOrEmpty(response.Payload))
+            if (response.Result == (int)ApiResultEnum.Error || string.IsNullOrEmpty(response.Payload))
             {
                 return null;
             }

@@ -57,7 +57,7 @@ namespace Mobile3.Utils
 
                 return new ServiceResponse
                 {
-                    Result = 1,
+                    Result = (int)ApiResultEnum.Success,
                     Payload = responseContent
                 };
             }
@@ -89,7 +89,7 @@ namespace Mobile3.Utils
 
                 return new ServiceResponse
                 {
-                    Result = 1
+                    Result = (int)ApiResultEnum.Success
                 };
             }
             catch (Exception e)
