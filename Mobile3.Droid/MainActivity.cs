@@ -171,7 +171,7 @@ namespace Mobile3.Droid
             base.OnResume();
             if (App.Current.GetTopPage().GetType() == typeof(DocumentViewPage))
             {
-                (((App.Current.GetTopPage() as DocumentViewPage).CurrentPage as ViewerPage)).NotifyRenderer(RendererEvents.ON_SCREEN_ONFOCUS);
+                ((App.Current.GetTopPage() as DocumentViewPage).CurrentPage as ViewerPage).NotifyRenderer(RendererEvents.ON_SCREEN_ONFOCUS);
             }
         }
 

@@ -53,7 +53,7 @@ namespace Mobile3.Droid.Renders
             // The page gets a reference back to this renderer so it can ask for
             // updateButtonsState.
             page = Element as DocumentViewPage;
-            (page).NativeToolbarDocument = this;
+            page.NativeToolbarDocument = this;
             view = ((Activity)Context).LayoutInflater.Inflate(Resource.Layout.toolbar_view, this, false);
 
             // The matching unsubscribe is in OnDetachedFromWindow.
@@ -123,7 +123,7 @@ namespace Mobile3.Droid.Renders
                                 }
                                 else
                                 {
-                                    Mobile3.ErrorHandling.ExceptionHelper.Handle(ex);
+                                    ExceptionHelper.Handle(ex);
                                 }
 
                             }
@@ -136,7 +136,7 @@ namespace Mobile3.Droid.Renders
                 }
 				catch (Exception ex)
                 {
-                    Mobile3.ErrorHandling.ExceptionHelper.Handle(ex);
+                    ExceptionHelper.Handle(ex);
                 }
 			};
 			buttonClip.Click += delegate (object sender, EventArgs args) {
@@ -185,10 +185,10 @@ namespace Mobile3.Droid.Renders
                 if (resultWeb.ContentHeaders.Contains("Content-Disposition"))
                 {
                     // Only the first Content-Disposition value is read.
-                    var attachmentStriing = resultWeb.ContentHeaders.GetValues("Content-Disposition").GetEnumerator();
-                    attachmentStriing.Reset();
-                    attachmentStriing.MoveNext();
-                    var result = attachmentStriing.Current;
+                    var enumerator = resultWeb.ContentHeaders.GetValues("Content-Disposition").GetEnumerator();
+                    enumerator.Reset();
+                    enumerator.MoveNext();
+                    var result = enumerator.Current;
                     int pos = result.IndexOf("filename=");
                     if (pos >= 0)
                     {
@@ -243,7 +243,7 @@ namespace Mobile3.Droid.Renders
                     // Only the exact type is skipped. A TaskCanceledException, being a subclass,
                     // would still be reported.
                     if (e.GetType() != typeof(OperationCanceledException))
-                        Mobile3.ErrorHandling.ExceptionHelper.Handle(e);
+                        ExceptionHelper.Handle(e);
                     return null;
                 }
                 finally
@@ -326,7 +326,7 @@ namespace Mobile3.Droid.Renders
 		/// The download dialog's button cancels the running download. If tokenSource is null,
 		/// nothing is running, or it has already finished.
 		/// </summary>
-		public void OnClick(Android.Content.IDialogInterface dialog, int which)
+		public void OnClick(IDialogInterface dialog, int which)
 		{
 			if (tokenSource != null)
 				tokenSource.Cancel();

@@ -36,7 +36,7 @@ namespace Mobile3.Droid.Renders
                 // Any failure, such as a file that is not a valid PDF, leaves an empty list, closes
                 // the file and shows the error text in a toast.
                 parcelFileDescriptor =
-                    (AndroidService.Instance.Activity).ContentResolver.OpenFileDescriptor(uri, "r");
+                    AndroidService.Instance.Activity.ContentResolver.OpenFileDescriptor(uri, "r");
                 this.pdfRenderer = new PdfRenderer(parcelFileDescriptor);
                 this.bitmap = null;
                 count = pdfRenderer.PageCount;
@@ -80,25 +80,24 @@ namespace Mobile3.Droid.Renders
             }
 
             DocumentListAdapter.ViewHolder holder = null;
-            Android.Views.View convertViewTemp = convertView;
-            if (convertViewTemp != null)
+            if (convertView != null)
             {
-                holder = convertViewTemp.Tag as DocumentListAdapter.ViewHolder;
+                holder = convertView.Tag as DocumentListAdapter.ViewHolder;
             }
 
             if (holder == null)
             {
                 holder = new DocumentListAdapter.ViewHolder();
-                convertViewTemp = LayoutInflater.From(this.context).Inflate(Resource.Layout.layout_preview_pdf_adapter, parent, false);
-                holder.Image = convertViewTemp.FindViewById<PageImageView>(Resource.Id.layout_pdf_adapter_image);
-                convertViewTemp.Tag = holder;
+                convertView = LayoutInflater.From(this.context).Inflate(Resource.Layout.layout_preview_pdf_adapter, parent, false);
+                holder.Image = convertView.FindViewById<PageImageView>(Resource.Id.layout_pdf_adapter_image);
+                convertView.Tag = holder;
             }
             else
             {
                 // A reused row already showing this page at preview resolution is returned without
                 // rendering again.
                 if (holder.Image.Index == position && holder.Image.Resolution == ImageResolution.Preview)
-                    return convertViewTemp;
+                    return convertView;
             }
 
             holder.Image.Index = position;
@@ -117,20 +116,20 @@ namespace Mobile3.Droid.Renders
             // Rendered at the page's own size in points; for example a 612x792 page gives a
             // 612x792 bitmap, and the scaling below applies only when that is wider than the
             // screen.
-            Bitmap bitmapTemp = Android.Graphics.Bitmap.CreateBitmap(page.Width, page.Height, Android.Graphics.Bitmap.Config.Argb8888);
-            page.Render(bitmapTemp, null, null, PdfRenderMode.ForDisplay);
+            Bitmap pageBitmap = Bitmap.CreateBitmap(page.Width, page.Height, Bitmap.Config.Argb8888);
+            page.Render(pageBitmap, null, null, PdfRenderMode.ForDisplay);
 
             if (page.Width > Common.ScreenWidth)
             {
-                int[] arr = Common.GetMaxScaledSizeForScreen(imageRatio, holder.Image.ScreenArea);
-                bitmapTemp = Android.Graphics.Bitmap.CreateScaledBitmap(bitmapTemp, arr[0], arr[1], true);
+                int[] size = Common.GetMaxScaledSizeForScreen(imageRatio, holder.Image.ScreenArea);
+                pageBitmap = Bitmap.CreateScaledBitmap(pageBitmap, size[0], size[1], true);
             }
 
             page.Close();
 
-            convertViewTemp.FindViewById<PageImageView>(Resource.Id.layout_pdf_adapter_image).Load(bitmapTemp, imageRatio);
+            convertView.FindViewById<PageImageView>(Resource.Id.layout_pdf_adapter_image).Load(pageBitmap, imageRatio);
 
-            return convertViewTemp;
+            return convertView;
         }
 
         protected override void Dispose(bool disposing)

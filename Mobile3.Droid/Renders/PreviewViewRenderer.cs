@@ -234,8 +234,8 @@ namespace Mobile3.Droid.Renders
             // Short delay before the copy starts.
             await Task.Delay(500);
             var mimeType = (App.Service as AndroidService).Activity.ContentResolver.GetType(uri);
-            System.IO.Stream @is = (App.Service as AndroidService).Activity.ContentResolver.OpenInputStream(uri);
-            Java.IO.BufferedInputStream input = new Java.IO.BufferedInputStream(@is, 8192);
+            System.IO.Stream contentStream = (App.Service as AndroidService).Activity.ContentResolver.OpenInputStream(uri);
+            Java.IO.BufferedInputStream input = new Java.IO.BufferedInputStream(contentStream, 8192);
             Java.IO.FileOutputStream output = null;
             // Both streams are closed however the copy ends.
             try

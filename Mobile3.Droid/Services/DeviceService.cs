@@ -34,19 +34,19 @@ namespace Mobile3.Droid.Services
             Task.Run(() =>
             {
                 // Declared outside the try so that a failure still closes and releases what was opened.
-                Java.IO.FileInputStream fileInputStream = null;
+                FileInputStream fileInputStream = null;
                 MediaMuxer muxer = null;
                 MediaCodec mediaCodec = null;
                 try
                 {
                     _percentComplete = 0;
                     var sourceAudioFile = new File(filePath);
-                    fileInputStream = new Java.IO.FileInputStream(sourceAudioFile);
+                    fileInputStream = new FileInputStream(sourceAudioFile);
                     // Always writes to the same temporary name, so an earlier result is
                     // overwritten.
-                    var compressedFileName = System.IO.Path.Combine(Utility.GetAudioFolderPath(), "tempfile.mp4");
+                    var compressedFileName = Path.Combine(Utility.GetAudioFolderPath(), "tempfile.mp4");
 
-                    var compressedFile = new Java.IO.File(compressedFileName);
+                    var compressedFile = new File(compressedFileName);
                     if (compressedFile.Exists())
                     {
                         compressedFile.Delete();
@@ -58,8 +58,8 @@ namespace Mobile3.Droid.Services
                     var audioChannels = 1;
                     // 16-bit mono samples: 16 * rate * 1 / 8 bytes per second, used here as the
                     // bitrate; at 44100 Hz that is 88200.
-                    var projectedAudioFileSize = 16 * AppConstants.SampleRateInHz * audioChannels / 8;
-                    mediaFormat.SetInteger("bitrate", projectedAudioFileSize);
+                    var bitrate = 16 * AppConstants.SampleRateInHz * audioChannels / 8;
+                    mediaFormat.SetInteger("bitrate", bitrate);
                     // Caps each input buffer at 16384 bytes, which also bounds the reads into the
                     // 48000-byte buffer.
                     mediaFormat.SetInteger("max-input-size", 16384);
