@@ -297,7 +297,7 @@ namespace Mobile3
             string audioFilePath = _audioMetadata.Filepath;
             // On iOS the stored absolute path is not reused; the file is looked up by name in the
             // current audio folder instead.
-            if (Device.RuntimePlatform == "iOS")
+            if (Device.RuntimePlatform == Device.iOS)
             {
                 audioFilePath = Path.Combine(Utility.GetAudioFolderPath(), Path.GetFileName(_audioMetadata.Filepath));
             }
@@ -345,7 +345,7 @@ namespace Mobile3
             foreach (PhotoMetadata photoMetadata in photoMetadatas)
             {
                 string filepath = photoMetadata.Filepath;
-                if (Device.RuntimePlatform == "iOS")
+                if (Device.RuntimePlatform == Device.iOS)
                 {
                     filepath = Path.Combine(Utility.GetPhotoFolderPath(), Path.GetFileName(photoMetadata.Filepath));
                 }
@@ -375,15 +375,15 @@ namespace Mobile3
             
             // Mobile is the fallback source for any platform other than the three named.
             jobViewModel.JobSource = JobSource.Mobile;
-            if (Device.RuntimePlatform == "iOS")
+            if (Device.RuntimePlatform == Device.iOS)
             {
                 jobViewModel.JobSource = JobSource.IPhone;
             }
-            else if (Device.RuntimePlatform == "Android")
+            else if (Device.RuntimePlatform == Device.Android)
             {
                 jobViewModel.JobSource = JobSource.Android;
             }
-            else if (Device.RuntimePlatform == "UWP")
+            else if (Device.RuntimePlatform == Device.UWP)
             {
                 jobViewModel.JobSource = JobSource.UWP;
             }

@@ -51,7 +51,7 @@ namespace Mobile3
 
         protected async override void OnAppearing()
         {
-            if (Device.RuntimePlatform == "UWP")
+            if (Device.RuntimePlatform == Device.UWP)
             {
                 entryAndSwitchContainer.WidthRequest = 400;
 
@@ -236,7 +236,7 @@ namespace Mobile3
         string GetOldDbPath(){
             var dbPath = "";
                     
-            if(Device.RuntimePlatform == "Android"){
+            if(Device.RuntimePlatform == Device.Android){
                 dbPath = "/storage/emulated/0/Android/data/com.evlalin.mobile2/files/database/EvlaLin.db3";
                 
                 if (File.Exists(dbPath))
@@ -253,7 +253,7 @@ namespace Mobile3
                
                 dbPath = "/data/user/0/com.evlalin.mobile2/database/EvlaLin.db3";
             }
-            else if(Device.RuntimePlatform == "iOS"){
+            else if(Device.RuntimePlatform == Device.iOS){
                 dbPath = Path.Combine(AppConstants.AppSandboxFolder, "..", "Library", "Databases", "EvlaLin.db3");
             }
             else{
@@ -293,10 +293,10 @@ namespace Mobile3
 
                         AudioMetadata newMetadata = new AudioMetadata();
                         newMetadata.CreatedDateTime = file.TimeStampUTC;
-                        if(Device.RuntimePlatform == "iOS"){
+                        if(Device.RuntimePlatform == Device.iOS){
                             newMetadata.Filepath = Path.Combine(Utility.GetAudioFolderPath(), file.AudioFilename);
                         }
-                        else if(Device.RuntimePlatform == "Android"){
+                        else if(Device.RuntimePlatform == Device.Android){
                             newMetadata.Filepath = Path.Combine("/storage/emulated/0/Android/data/com.evlalin.mobile2/files", file.AudioFilename);
                         }
                         newMetadata.Filename = file.AudioFilename;
@@ -321,10 +321,10 @@ namespace Mobile3
                                 CreatedDateTime = photo.TimeStamp ?? DateTime.Now,
                                 PositionInAudioInMs = (int)(photo.AudioPosition * 1000)
                             };
-                            if(Device.RuntimePlatform == "iOS"){
+                            if(Device.RuntimePlatform == Device.iOS){
                                 photoMetadata.Filepath = Path.Combine(AppConstants.AppSandboxFolder, "images", photo.PhotoFilename);
                             }
-                            else if (Device.RuntimePlatform == "Android"){
+                            else if (Device.RuntimePlatform == Device.Android){
                                 photoMetadata.Filepath = Path.Combine("/storage/emulated/0/Android/data/com.evlalin.mobile2/files", "images", photo.PhotoFilename);
                             }
                             _photoMetadataRepository.Create(photoMetadata);

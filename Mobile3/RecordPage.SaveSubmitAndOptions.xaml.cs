@@ -8,6 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using System.Net.Http;
@@ -349,7 +350,7 @@ namespace Mobile3
             var filepath = _audioMetadata.Filepath;
             // On iOS the stored Filepath is not used as it is. The path is rebuilt from the
             // current audio folder plus the stored file name.
-            if(Device.RuntimePlatform == "iOS")
+            if(Device.RuntimePlatform == Device.iOS)
             {
                 filepath = Path.Combine(Utility.GetAudioFolderPath(), Path.GetFileName(_audioMetadata.Filepath));
             }
@@ -420,11 +421,11 @@ namespace Mobile3
 
                 editPhotoTimelineButton.IsVisible = true;
             }
-            catch (Xamarin.Essentials.FeatureNotSupportedException)
+            catch (FeatureNotSupportedException)
             {
                 await DisplayAlert("Error", "Camera feature is not supported", "Ok");
             }
-            catch (Xamarin.Essentials.PermissionException)
+            catch (PermissionException)
             {
                 await DisplayAlert("Error", "Camera permission was not granted", "Ok");
             }
@@ -480,7 +481,7 @@ namespace Mobile3
                 }
                 else
                 {
-                    var photo = await Xamarin.Essentials.MediaPicker.PickPhotoAsync();
+                    var photo = await MediaPicker.PickPhotoAsync();
                     if (photo == null) return null;
 
                     var randomFilename = Utility.GetRandomJobFilename();
@@ -532,11 +533,11 @@ namespace Mobile3
                     };
                 }
             }
-            catch (Xamarin.Essentials.FeatureNotSupportedException)
+            catch (FeatureNotSupportedException)
             {
                 await DisplayAlert("Error", "Camera feature is not supported", "Ok");
             }
-            catch (Xamarin.Essentials.PermissionException)
+            catch (PermissionException)
             {
                 await DisplayAlert("Error", "Camera permission was not granted", "Ok");
             }

@@ -1,3 +1,4 @@
+using Microsoft.AppCenter.Crashes;
 using Mobile3.Models;
 using Mobile3.Services;
 using SQLite;
@@ -37,7 +38,7 @@ namespace Mobile3.Repositories
             }
             catch(Exception ex)
             {
-                Microsoft.AppCenter.Crashes.Crashes.TrackError(ex, new Dictionary<string, string> { { "Email", _cachingService.Email } });
+                Crashes.TrackError(ex, new Dictionary<string, string> { { "Email", _cachingService.Email } });
             }
             return default;
         }
@@ -60,7 +61,7 @@ namespace Mobile3.Repositories
             }
             catch(Exception ex)
             {
-                Microsoft.AppCenter.Crashes.Crashes.TrackError(ex, new Dictionary<string, string> { { "Email", _cachingService.Email } });
+                Crashes.TrackError(ex, new Dictionary<string, string> { { "Email", _cachingService.Email } });
             }
             finally
             {

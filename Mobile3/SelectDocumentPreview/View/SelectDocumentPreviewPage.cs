@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Mobile3.Upload.Model;
 using Xamarin.Forms;
 
@@ -56,7 +57,7 @@ namespace Mobile3.SelectDocumentPreview.View
             base.OnDisappearing();
             // A copy of the previewed file that is still running stops.
             MessagingCenter.Send(this, "PreviewLeft");
-            if (System.Linq.Enumerable.Contains(Navigation.NavigationStack, this) == false)
+            if (!Navigation.NavigationStack.Contains(this))
             {
                 MessagingCenter.Unsubscribe<object, string>(this, "DocumentSelected");
             }
