@@ -233,7 +233,6 @@ namespace Mobile3.Droid.Renders
             });
             // Short delay before the copy starts.
             await Task.Delay(500);
-            var mimeType = (App.Service as AndroidService).Activity.ContentResolver.GetType(uri);
             System.IO.Stream contentStream = (App.Service as AndroidService).Activity.ContentResolver.OpenInputStream(uri);
             Java.IO.BufferedInputStream input = new Java.IO.BufferedInputStream(contentStream, 8192);
             Java.IO.FileOutputStream output = null;
@@ -243,13 +242,11 @@ namespace Mobile3.Droid.Renders
                 output = new Java.IO.FileOutputStream(fileOutputPath);
 
                 byte[] data = new byte[BUFFER_SIZE];
-                long total = 0;
                 int count;
                 while ((count = input.Read(data)) != -1)
                 {
                     if (interrupt)
                         break;
-                    total += count;
                     await output.WriteAsync(data, 0, count);
                 }
                 output.Flush();
@@ -296,11 +293,11 @@ namespace Mobile3.Droid.Renders
             noPreviewLayout.Visibility = ViewStates.Gone;
             try
             {
-                Android.Graphics.Bitmap image = null;
+                Bitmap image = null;
                 // Files copied into the import folder are decoded directly; other URIs go through
                 // MediaStore.
                 if(folderPath != null && uri.Path.StartsWith(folderPath, StringComparison.OrdinalIgnoreCase))
-                    image = Android.Graphics.BitmapFactory.DecodeFile(uri.Path);
+                    image = BitmapFactory.DecodeFile(uri.Path);
                 else
 #pragma warning disable CS0618 // Type or member is obsolete
                     image = MediaStore.Images.Media.GetBitmap(this.Context.ContentResolver, uri);

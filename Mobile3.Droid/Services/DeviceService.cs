@@ -68,7 +68,7 @@ namespace Mobile3.Droid.Services
                     mediaCodec.Configure(mediaFormat, null, null, MediaCodecConfigFlags.Encode);
                     mediaCodec.Start();
 
-                    var tempBuffer = new MediaCodec.BufferInfo();
+                    var bufferInfo = new MediaCodec.BufferInfo();
                     var buffer = new byte[48000];
 
                     var hasMoreData = true;
@@ -118,17 +118,17 @@ namespace Mobile3.Droid.Services
                         var outputBufferIndex = 0;
                         while (outputBufferIndex != -1)
                         {
-                            outputBufferIndex = mediaCodec.DequeueOutputBuffer(tempBuffer, CODEC_TIMEOUT_IN_MS);
+                            outputBufferIndex = mediaCodec.DequeueOutputBuffer(bufferInfo, CODEC_TIMEOUT_IN_MS);
 
                             if (outputBufferIndex >= 0)
                             {
                                 var encodedData = mediaCodec.GetOutputBuffer(outputBufferIndex);
                                 // Limits the view to the valid encoded bytes before they go to the
                                 // muxer.
-                                encodedData.Position(tempBuffer.Offset);
-                                encodedData.Limit(tempBuffer.Offset + tempBuffer.Size);
+                                encodedData.Position(bufferInfo.Offset);
+                                encodedData.Limit(bufferInfo.Offset + bufferInfo.Size);
 
-                                if ((tempBuffer.Flags & MediaCodecBufferFlags.CodecConfig) != 0 && tempBuffer.Size != 0)
+                                if ((bufferInfo.Flags & MediaCodecBufferFlags.CodecConfig) != 0 && bufferInfo.Size != 0)
                                 {
                                     // The codec config data was pulled out and fed to the muxer when we got
                                     // the INFO_OUTPUT_FORMAT_CHANGED status.  Ignore it.
@@ -136,7 +136,7 @@ namespace Mobile3.Droid.Services
                                 }
                                 else
                                 {
-                                    muxer.WriteSampleData(audioTrackIdx, encodedData, tempBuffer);
+                                    muxer.WriteSampleData(audioTrackIdx, encodedData, bufferInfo);
                                     mediaCodec.ReleaseOutputBuffer(outputBufferIndex, false);
                                 }
                             }
@@ -152,9 +152,9 @@ namespace Mobile3.Droid.Services
                         }
                         // Percentage of source bytes consumed, polled through
                         // GetCompressionProgress; 500 of 1000 bytes gives 50.
-                        _percentComplete = (int)System.Math.Round(((float)totalBytesRead / (float)sourceAudioFile.Length()) * 100d);
+                        _percentComplete = (int)System.Math.Round(((float)totalBytesRead / sourceAudioFile.Length()) * 100d);
 
-                    } while (tempBuffer.Flags != MediaCodecBufferFlags.EndOfStream);
+                    } while (bufferInfo.Flags != MediaCodecBufferFlags.EndOfStream);
 
                     fileInputStream.Close();
                     // Stopping the muxer finalizes the MP4 container; the file is incomplete until
